@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class MainCamera : MonoBehaviour
+{
+	public Vector3 defaultStartPos;
+	
+	/**
+	 * Initialisation
+	 */
+	void Awake()
+	{
+		//Destroy the default one
+		Camera next = Global.mainCamera;
+        Global.mainCamera = GetComponent<Camera>();
+		
+		// Only the previous Camera component is destroyed, not its GameObject.
+		if (next != null)
+			Destroy (next);
+
+        if (Global.hudCamera)
+        {
+            // Keeps a single AudioListener active now that this camera exists.
+            Global.hudCamera.GetComponent<AudioListener>().enabled = false;
+        }
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        GetComponent<Camera>().transparencySortMode = TransparencySortMode.Perspective;
+        transform.position = defaultStartPos;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
