@@ -1,11 +1,6 @@
 using UnityEngine;
-using TaldeVex.Core.Bundles;
 using TaldeVex.Core.Controller;
-using TaldeVex.Player;
-using TaldeVex.Player.Entities;
-using TaldeVex.Core.Domain;
 using System.Linq;
-using TaldeVex.Core.Rest;
 using TaldeVex.Core.Tools;
 
 /// <summary>

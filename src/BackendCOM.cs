@@ -11,10 +11,7 @@ using TaldeVex.Backend.Com;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Command;
 using TaldeVex.Domain.Exception;
-using TaldeVex.Intrasonics.Scripts;
-using com.twistedlogik.nullkit;
 
-using ProPhotoShare;//import last
 
 /// <summary>
 /// Commands may be handed to Process from outside the main thread. They are queued and dispatched

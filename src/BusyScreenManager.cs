@@ -1,5 +1,4 @@
 using UnityEngine;
-using TaldeVex.Components.AnimationSystem;
 
 public class BusyScreenManager : MonoBehaviour
 {

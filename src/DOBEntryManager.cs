@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TaldeVex.Core.Config.Model;
 using TaldeVex.Core.Tools;
 
 /// <summary>

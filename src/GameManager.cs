@@ -3,13 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TaldeVex.Backend.Com;
-using TaldeVex.Backend.Com.RestAPINet.API.Response;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Command;
 using TaldeVex.Domain.Model;
-using TaldeVex.Domain.Model.Event;
-using TaldeVex.Domain.Categorisation;
-using TaldeVex.Domain.Packaging;
 
 public class GameManager : MonoBehaviour
 {

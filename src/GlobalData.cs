@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using TaldeVex.Core.Tools;
 using TaldeVex.Core.Controller;
-using TaldeVex.Core.Views.Interface;
 using System;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
 using TaldeVex.Core.Tools;
-using TaldeVex.Core.Serialization;
-using CoreDebug = TaldeVex.Core.Tools.CoreDebug;
 
 
 public class LocalData : MonoBehaviour

@@ -1,7 +1,5 @@
 using UnityEngine;
 using TaldeVex.Core.Tools;
-using TaldeVex.Core.Objects;
-using P31.P31RestKit.Objects;
 
 
 public static class LocalGlobal {

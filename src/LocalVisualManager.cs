@@ -1,5 +1,3 @@
-using TaldeVex.Core.Managers;
-using TaldeVex.Player.Managers;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TaldeVex.Domain.RestAPI;
 using TaldeVex.Domain.Command;
 
 public class MessageManager : MonoBehaviour 

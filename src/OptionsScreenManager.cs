@@ -1,6 +1,5 @@
 using UnityEngine;
 using TaldeVex.Backend.Com;
-using TaldeVex.Core.Views.Interface;
 
 public class OptionsScreenManager : MonoBehaviour {
 		

@@ -6,7 +6,6 @@ using TaldeVex.Core.Controller;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Command;
 using TaldeVex.Domain.Exception;
-using com.twistedlogik.nullkit;
 
 namespace TaldeVex.Backend.Com
 {

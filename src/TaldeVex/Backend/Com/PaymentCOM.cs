@@ -1,13 +1,10 @@
 namespace TaldeVex.Backend.Com
 {
-    using TaldeVex.Backend.Com.Helper;
     using TaldeVex.Core.Controller;
     using TaldeVex.Core.Tools;
     using TaldeVex.Domain.Command;
-    using TaldeVex.Domain.Composite;
     using TaldeVex.Domain.Exception;
     using TaldeVex.Domain.Model;
-    using P31RestKit.Core.Composite;
     using System;
     using UnityEngine;
 

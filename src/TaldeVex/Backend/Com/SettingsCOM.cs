@@ -1,4 +1,3 @@
-using TaldeVex.Core.Native.Wrapper;
 using TaldeVex.Domain.Model;
 using TaldeVex.Core.Controller;
 using TaldeVex.Core.Tools;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TaldeVex.Core.Native.Wrapper;
 using TaldeVex.Core.Native.Utils;
 using TaldeVex.Core.Controller;
 using TaldeVex.Core.Tools;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TaldeVex.Domain.Model;
 using TaldeVex.Core.Tools;
-using TaldeVex.Core.Resource;
 using TaldeVex.Core.Native.AR;
 
 namespace TaldeVex.Core.Controller

@@ -4,8 +4,6 @@ using TaldeVex.Core.Task;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Exception;
 using TaldeVex.Domain.Command;
-using TaldeVex.Core.View.Command;
-using TaldeVex.Core.Service.Local;
 using UnityEngine;
 
 namespace TaldeVex.Core.Controller

@@ -4,7 +4,6 @@ using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Exception;
 using TaldeVex.Domain.Command;
-using TaldeVex.Core.View.Command;
 using UnityEngine;
 
 namespace TaldeVex.Core.Controller

@@ -8,10 +8,6 @@ using TaldeVex.Core.Network;
 using TaldeVex.Core.Task;
 using TaldeVex.Core.Tools;
 using System.Linq;
-using RestKit;
-using TaldeVex.Domain.Model.Player;
-using TaldeVex.Domain.Command.Transport;
-using TaldeVex.Core.Util;
 
 
 namespace  TaldeVex.Core.Controller {

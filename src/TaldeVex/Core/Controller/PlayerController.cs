@@ -7,7 +7,6 @@ using TaldeVex.Domain.Model;
 using TaldeVex.Backend.Com;
 using TaldeVex.Core.Task;
 using TaldeVex.Core.Tools;
-using TaldeVex.Core.Service.Analytics;
 
 namespace TaldeVex.Core.Controller
 {

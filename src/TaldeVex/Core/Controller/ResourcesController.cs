@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TaldeVex.Core.Controller.Service;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Model;
 using UnityEngine;

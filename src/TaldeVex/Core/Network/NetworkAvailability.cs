@@ -1,5 +1,4 @@
 using UnityEngine;
-using TaldeVex.Core.UI;
 
 namespace TaldeVex.Core.Network
 {	

@@ -1,6 +1,5 @@
 using System;
 using TaldeVex.Core.Controller;
-using TaldeVex.Core.Reflect;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Model;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TaldeVex.Core.Diagnostics;
 using TaldeVex.Core.HTTP;
 using TaldeVex.Domain.Exception;
 using TaldeVex.Domain.Model;

@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using TaldeVex.Core.Diagnostics;
 using TaldeVex.Domain.Exception;
 using TaldeVex.Core.HTTP;
 

@@ -1,4 +1,3 @@
-using TaldeVex.Core.Logger;
 
 namespace TaldeVex.Core.Tools
 {

@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 
-using P31RestKit.Mapping;
-using P31RestKit.Infrastructure.Extensions;
 
 namespace TaldeVex.Domain.Model
 {

@@ -2,8 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using P31RestKit.Mapping;
-using P31RestKit.Infrastructure.Extensions;
 
 namespace TaldeVex.Domain.Model
 {

@@ -1,6 +1,5 @@
 using System;
 
-using P31RestKit.Mapping;
 
 namespace TaldeVex.Domain.Model
 {		

@@ -1,6 +1,5 @@
 #region
 
-using TaldeVex.Core.Android;
 
 #endregion
 

@@ -1,4 +1,3 @@
-using TaldeVex.Core.Entity;
 using TaldeVex.Core.Native.Utils;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Model;

@@ -1,4 +1,3 @@
-using ExoticUnity;
 
 using UnityEngine;
 
@@ -11,8 +10,43 @@ namespace TaldeVex.Core.Native.Utils
     /// <summary>
     /// 原生单件功能，如播放视频，发送邮件，发送消息，打开浏览器等。
     /// </summary>
-    public abstract class UtilityManager : global::Singleton<UtilityManager>
+    public abstract class UtilityManager
     {
+        private static UtilityManager instance;
+
+        protected UtilityManager ()
+        {
+        }
+
+        private static readonly object padlock = new object ();
+
+        /// <summary>
+        /// Lazily creates the single instance using double-checked locking. After the first call,
+        /// the same object is returned without taking the lock.
+        /// </summary>
+        public static UtilityManager GetInstance ()  
+        {
+            if (instance == null) {
+                lock (padlock) {
+                    if (instance == null) {
+                        instance = _getInstance ();
+                    }
+                }
+            }
+            return instance;
+        }
+
+        /// <summary>
+        /// Always builds the iOS implementation, whatever the platform.
+        /// </summary>
+        static UtilityManager _getInstance ()
+        {
+            UtilityManager retVal = null;
+            retVal = new IOSUtilityManager ();
+
+            return retVal;
+        }
+
         #region Public Methods and Operators
         //////////////////////////////////////////////////////////////////////////
         // ios/android 跨平台：播放视频
@@ -133,26 +167,6 @@ namespace TaldeVex.Core.Native.Utils
         /// </summary>
         /// <param name="notificationId">要删除的通知标识id</param>
         public abstract void CancelNotification(int notificationId);
-
-        #endregion
-
-        #region Public Enums
-
-        /// <summary>
-        /// The underlying type is uint and the numbering is implicit, so None is 0, Resize 1,
-        /// AspectFit 2 and AspectFill 3. Inserting or reordering members shifts the values of the
-        /// members after them. The Android override hands the value straight to the plugin.
-        /// </summary>
-        public enum ScalingMode : uint
-        {
-            None = 0, 
-
-            Resize, 
-
-            AspectFit, 
-
-            AspectFill
-        }
 
         #endregion
     }
