@@ -4,6 +4,7 @@ using TaldeVex.Core.Controller;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;
+using TaldeVex.Backend.Domain.Entities;
 
 namespace TaldeVex.Backend.Com
 {
@@ -11,7 +12,7 @@ namespace TaldeVex.Backend.Com
     /// Handler for basket synchronisation and coupon delivery. It needs Initialize first, because
     /// the core controller is only fetched there.
     /// </summary>
-    public class BasketCOM : BaseCOM
+    public class BasketCOM : BaseCOM, IBasketCOM
     {
         private enum eEventScripts
         {

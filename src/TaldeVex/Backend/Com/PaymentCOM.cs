@@ -321,7 +321,7 @@ namespace TaldeVex.Backend.Com
                         Global.busyScreenManager.GetHideScript(BusyScreenManager.AnimationMode.FADE_CONTENT),
                         null);
                 }
-                else if (paymentType == PaymentType.CalneZo)
+                else if (paymentType == PaymentType.UleCard)
                 {
                     CoreLogger.LogInfo(this, "It was a CalneZo Payment Request. Bind option will be given");
                     // Bind runs three scripts through one button. It hides the alert, fades in the
@@ -330,7 +330,7 @@ namespace TaldeVex.Backend.Com
 
                     // The top-up page is filled in before the alert appears, so the screen already
                     // has its CalneZo content when Bind fades it in.
-                    Global.topupScreenManager.UpdatePage(Global.textManager.GetText("#TOPUP_INFO"), TopupType.CalneZo);
+                    Global.topupScreenManager.UpdatePage(Global.textManager.GetText("#TOPUP_INFO"), TopupType.UleCard);
                     Script alertScreenHideScript = Global.alertScreenManager.GetHideScript(AlertScreenManager.AnimationMode.FADE_SCREEN_SCALE_BACKGROUND_AND_CONTENT);
                     Script topupScreenShowScript = Global.topupScreenManager.FadeInScript;
                     Script paymentOptionsHideScript = Global.paymentOptionsManager.FadeOutScript; ;
@@ -396,7 +396,7 @@ namespace TaldeVex.Backend.Com
             CoreLogger.LogDebug(this, "Initiating Payment flow. " + paymentCommand);
 
             // The message is always looked up as an CalneZo top-up, whatever topupType holds.
-            string message = PaymentResponseMessageHandler.GetPaymentResponseMessage(topupResponseState, PaymentType.CalneZo, PaymentResponseMessageHandler.RequestType.Topup);
+            string message = PaymentResponseMessageHandler.GetPaymentResponseMessage(topupResponseState, PaymentType.UleCard, PaymentResponseMessageHandler.RequestType.Topup);
 
             if (!topupResponseState.HasValue || !topupType.HasValue)
             {

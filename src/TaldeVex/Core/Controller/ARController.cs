@@ -52,7 +52,7 @@ namespace TaldeVex.Core.Controller
 				return false;
 			}
 			switch (trigger.ArType) {
-			case ARType.VUFORIA:	//VUFORIA look for xml and dat file . Download them
+			case ARType.VUPHORIA:	//VUFORIA look for xml and dat file . Download them
 				{
 					// Meta1 and Meta2 may each hold the .xml or the .dat file, in either order.
 					// Each file is stored under its bare file name.
@@ -159,7 +159,7 @@ namespace TaldeVex.Core.Controller
 				return false;
 			}
 			switch (trigger.ArType) {
-			case ARType.VUFORIA:
+			case ARType.VUPHORIA:
 				{
 					// Nothing has been registered yet, so nothing is removed from storage either.
 					if (vuforiaDataSets == null) {
@@ -221,7 +221,7 @@ namespace TaldeVex.Core.Controller
 				return false;
 			}
 			switch (trigger.ArType) {
-			case ARType.VUFORIA:
+			case ARType.VUPHORIA:
 				{
 					if (vuforiaDataSets == null) {
 						vuforiaDataSets = new List<string> ();

@@ -370,7 +370,7 @@ namespace TaldeVex.Core.Controller {
 
             foreach (Campaign campaign in campaigns) {
                 if (campaign.CampaignType == CampaignType.GAME && campaign.GameId != 0) {
-                    coreController.GetNextGame(campaign.GameId, GameCategory.ElvatorOndemand);
+                    coreController.GetNextGame(campaign.GameId, GameCategory.CinimeOndemand);
                 }
             }
         }
@@ -485,7 +485,7 @@ namespace TaldeVex.Core.Controller {
                     if (trigger.TriggerType != TriggerType.ALWAYS && trigger.TriggerType != TriggerType.ONDOWNLOAD ) {
                         // AR marker triggers go to both the AR controller and the trigger service.
                         // Other types go only to the trigger service.
-                        if(trigger.TriggerType == TriggerType.AR && trigger.ArType == ArType.MARKER) {
+                        if(trigger.TriggerType == TriggerType.AR && trigger.ArType == ARType.VUPHORIA) {
                             aRController.TryRegisterTrigger(trigger);
                         }
                         triggerServicesController.RegisterTrigger(trigger);
@@ -512,7 +512,7 @@ namespace TaldeVex.Core.Controller {
             if (campaign != null && campaign.Triggers != null && campaign.Triggers.Count > 0) {
                 foreach (var trigger in campaign.Triggers) {
                     triggerServicesController.UnregisterTrigger(trigger);
-                    if(trigger.TriggerType == TriggerType.AR && trigger.ArType == ArType.MARKER) {
+                    if(trigger.TriggerType == TriggerType.AR && trigger.ArType == ARType.VUPHORIA) {
                         aRController.TryUnregisterTrigger(trigger);
                     }
                 }
@@ -741,7 +741,7 @@ namespace TaldeVex.Core.Controller {
                         if (joinedGames == null) {
                             joinedGames = new Dictionary<long, CampaignTrigger>();
                         }
-                        coreController.JoinGame(campaign.GameId, (GameFormat.GetGameFormat(GameCategory.ElvatorOndemand)));
+                        coreController.JoinGame(campaign.GameId, (GameFormat.GetGameFormat(GameCategory.CinimeOndemand)));
                         // Entries are only ever added here and never removed in this class.
                         // Dictionary.Add throws ArgumentException for a GameId already present,
                         // and by that point JoinGame has already been called.

@@ -88,7 +88,7 @@ namespace TaldeVex.Core.Controller
             {
                 CoreLogger.LogError(this, "Content is null cannot Download Assest");
             }
-            else if ((content.ContentType != ContentType.VIDEO || (content.PlayBackType != PlayBackType.PLAYBACK_TYPE_CACHED)))
+            else if ((content.ContentType != ContentType.VIDEO || (content.PlayBackType != PlayBackType.CACHED)))
             {
                 CoreLogger.LogWarning(this, "Content is not a cached video. Aborting... ");
             }
@@ -123,7 +123,7 @@ namespace TaldeVex.Core.Controller
             {
                 CoreLogger.LogError(this, "Content is null cannot Download Assest");
             }
-            else if ((content.ContentType != ContentType.VIDEO || (content.PlayBackType != PlayBackType.PLAYBACK_TYPE_CACHED)))
+            else if ((content.ContentType != ContentType.VIDEO || (content.PlayBackType != PlayBackType.CACHED)))
             {
                 CoreLogger.LogInfo(this, "Content is not a cached video. Aborting... ");
             }
@@ -224,14 +224,14 @@ namespace TaldeVex.Core.Controller
             {
                 // Cached images are loaded now. Cached videos are left to GetContentVideoAssets,
                 // which writes them to storage.
-                if (content.ContentData.Type == AssetType.IMAGE && content.PlayBackType == PlayBackType.PLAYBACK_TYPE_CACHED)
+                if (content.ContentData.Type == AssetType.IMAGE && content.PlayBackType == PlayBackType.CACHED)
                 {
                     if (content.ContentData.Data == null)
                     {
                         content.ContentData = assetCacheController.LoadFromResourceOrCacheOrDownload(content.ContentData.Name, AssetType.IMAGE);
                     }
                 }
-                else if (content.ContentData.Type == AssetType.VIDEO && content.PlayBackType == PlayBackType.PLAYBACK_TYPE_CACHED)
+                else if (content.ContentData.Type == AssetType.VIDEO && content.PlayBackType == PlayBackType.CACHED)
                 {
                     /* save video for later */
                 }

@@ -962,7 +962,7 @@ namespace TaldeVex.Core.Controller
                         TimeSyncRequired = getClientStatus.TimeSyncRequired,
                         SyncHttpTimeoutInMillis = getClientStatus.SyncHttpTimeoutInMillis,
                         MaxNetworkLatencyInMillis = getClientStatus.MaxNetworkLatencyInMillis,
-                        GameClientUpdated = getClientStatus.GameClientUpdated == true ? ClientUpdateState.CLIENT_UPDATE_REQURIED : ClientUpdateState.CLIENT_UPDATED,
+                        GameClientUpdated = getClientStatus.GameClientUpdated == true ? ClientUpdateState.UPDATE : ClientUpdateState.NONE,
                         GameClientUpdateMessage = getClientStatus.GameClientUpdateMessage,
                         GameClientUrl = getClientStatus.GameClientUrl,
                         ApplicationUrl = getClientStatus.ApplicationUrl,

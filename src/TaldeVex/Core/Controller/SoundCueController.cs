@@ -96,7 +96,7 @@ namespace TaldeVex.Core.Controller
 				// events are ignored.
 				switch(intrasonicsEventData.TimingEventInfo.TimingEventType)
 				{
-				case TimingEventType.TRIGGER_EVENT :
+				case TimingEventType.ID_EVENT :
 					TriggerEvent triggerEvent = new TriggerEvent();
 					// Uses the timestamp reported with the cue, not the time it was received here.
 					triggerEvent.TriggerTimeStamp = intrasonicsEventData.TimingEventInfo.TimingEventTimestamp;

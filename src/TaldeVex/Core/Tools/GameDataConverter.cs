@@ -461,9 +461,9 @@ namespace TaldeVex.Core.Tools
 				case GAME_CATEGORY_TEXT_CSCOMPETITION:
 					return GameCategory.CSCompetition;
 				case GAME_CATEGORY_TEXT_CINIMECOMPETITION:
-					return GameCategory.ElvatorCompetition;
+					return GameCategory.CinimeCompetition;
 				case GAME_CATEGORY_TEXT_CINIMEONDEMAND:
-					return GameCategory.ElvatorOndemand;
+					return GameCategory.CinimeOndemand;
 				default:
 					return GameCategory.None;
 			}		

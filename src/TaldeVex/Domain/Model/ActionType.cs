@@ -9,6 +9,7 @@ namespace TaldeVex.Domain.Model
 		BASKET,
 		INSTANTANEOUS, 
 		GAME, 
-		POPUP 
+		POPUP,
+		NONE 
 	}
 }

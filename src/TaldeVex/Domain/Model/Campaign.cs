@@ -32,7 +32,7 @@ namespace TaldeVex.Domain.Model
         private DateTime startDate = DateTime.MinValue;
         private DateTime endDate = DateTime.MinValue;
 
-        private CampaignType campaignType = CampaignType.CAMPAIGN;
+        private CampaignType campaignType = CampaignType.DEFAULT;
 
         private bool hasPromo = false;
 

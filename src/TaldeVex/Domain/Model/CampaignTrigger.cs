@@ -25,7 +25,7 @@ namespace TaldeVex.Domain.Model
 
         private string meta2 = null;
 
-        private ARType arType = ARType.AR_NONE;
+        private ARType arType = ARType.UNKNOWN;
 
         /// <summary>
         /// This field is not saved and GetObjectData does not write it, so a restored trigger has a

@@ -14,6 +14,7 @@ namespace TaldeVex.Domain.Model
         VIDEO = 3,
         SOUND = 4,
         COUPON = 5,
-        COMPETITION = 6
+        COMPETITION = 6,
+        NONE = 7
     }
 }

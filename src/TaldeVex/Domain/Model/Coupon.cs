@@ -105,7 +105,7 @@ namespace TaldeVex.Domain.Model
                         // again.
                         Barcode = BarcodeManager.GetInstance(ConvertToBarcodeType (representationFormat)).GetBarcode(couponCode);
                     }
-                    catch (Exception)
+                    catch (System.Exception)
                     {                        
                         // The coupon code could not be turned into a barcode, so the coupon is invalid
                         couponCode = null;

@@ -7,6 +7,7 @@ namespace TaldeVex.Domain.Model
 		/// SCANNED is 0, so an unset flow reads as SCANNED.
 		/// </summary>
 		SCANNED, 
-		KEYED
+		KEYED,
+		NONE
 	}
 }

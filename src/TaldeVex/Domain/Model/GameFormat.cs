@@ -44,8 +44,8 @@ namespace TaldeVex.Domain.Model
         private readonly static GameFormat _Default = new GameFormat(GameType.SCHEDULED, GameMode.None, null);
         public static GameFormat Default { get { return _Default; } }
 
-        private readonly static GameFormat _SymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.SymmetricPracticeGame);
-        private readonly static GameFormat _AsymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.AsymmetricPracticeGame);
+        private readonly static GameFormat _SymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.SymmetricPracticeGame);
+        private readonly static GameFormat _AsymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.AsymmetricPracticeGame);
 
         /// <summary>
         /// Revolution and CSLive hold identical values but are separate objects. Equals is not
@@ -57,16 +57,16 @@ namespace TaldeVex.Domain.Model
         private readonly static GameFormat _CSLive = new GameFormat(GameType.ORCHESTRATED, GameMode.PreRecorded, null);
         public static GameFormat CSLive { get { return _CSLive; } }
 
-        private readonly static GameFormat _CSChallenge = new GameFormat(GameType.ONDEMAND, GameMode.Dynamic, GameCategory.CSChallenge);
+        private readonly static GameFormat _CSChallenge = new GameFormat(GameType.ONDEMAND, GameMode.Dynamic, Model.GameCategory.CSChallenge);
         public static GameFormat CSChallenge { get { return _CSChallenge; } }
 
-        private readonly static GameFormat _CSCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.CSCompetition);
+        private readonly static GameFormat _CSCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.CSCompetition);
         public static GameFormat CSCompetition { get { return _CSCompetition; } }
 
-        private readonly static GameFormat _ElvatorCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.ElvatorCompetition);
+        private readonly static GameFormat _ElvatorCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.CinimeCompetition);
         public static GameFormat ElvatorCompetition { get { return _ElvatorCompetition; } }
 
-        private readonly static GameFormat _ElvatorOndemand = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.ElvatorOndemand);
+        private readonly static GameFormat _ElvatorOndemand = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.CinimeOndemand);
         public static GameFormat ElvatorOndemand { get { return _ElvatorOndemand; } }
 
         public static GameFormat SymmetricPracticeGame { get { return _SymmetricPracticeGame; } }
@@ -79,22 +79,22 @@ namespace TaldeVex.Domain.Model
         {
             switch (gameCategory)
             {
-                case GameCategory.CSChallenge:
+                case Model.GameCategory.CSChallenge:
                     return GameFormat.CSChallenge;
 
-                case GameCategory.CSCompetition:
+                case Model.GameCategory.CSCompetition:
                     return GameFormat.CSCompetition;
 
-                case GameCategory.ElvatorOndemand:
+                case Model.GameCategory.CinimeOndemand:
                     return GameFormat.ElvatorOndemand;
 
-                case GameCategory.ElvatorCompetition:
+                case Model.GameCategory.CinimeCompetition:
                     return GameFormat.ElvatorCompetition;
 
-                case GameCategory.SymmetricPracticeGame:
+                case Model.GameCategory.SymmetricPracticeGame:
                     return GameFormat.SymmetricPracticeGame;
 
-                case GameCategory.AsymmetricPracticeGame:
+                case Model.GameCategory.AsymmetricPracticeGame:
                     return GameFormat.AsymmetricPracticeGame;
 
                 default:

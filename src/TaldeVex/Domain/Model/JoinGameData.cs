@@ -34,7 +34,7 @@ namespace TaldeVex.Domain.Model
 
 		public override string ToString ()
 		{
-			return string.Format ("[JoinGameData: gameStartTime={0}, serverAddress={1}]", gameStartTime.GetStringValue (), serverAddress);
+			return string.Format ("[JoinGameData: gameStartTime={0}, serverAddress={1}]", StringUtils.GetStringValue (gameStartTime), serverAddress);
 		}
 	}
 }

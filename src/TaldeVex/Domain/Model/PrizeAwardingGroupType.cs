@@ -8,6 +8,7 @@ namespace TaldeVex.Domain.Model
 		/// </summary>
 		ONE2ONE, 
 		ONKNOCKOUT, 
-		SUBSETCORRECT
+		SUBSETCORRECT,
+		ALL
 	}
 }

@@ -121,7 +121,7 @@ namespace TaldeVex.Domain.Request
 			var playerController = ControllerRepository.GetPlayerControllerInstance();
 
 			//If the basket is not synchronized synchronize it.
-			if (basketController.GetSyncStatus(BasketItemId) == BasketSync.NOT_SYNCHRONIZED_WITH_SERVER)
+			if (basketController.GetSyncStatus(BasketItemId) == SynchStatus.NOTSYNCHED)
 			{
 				//If we cannot sync fail.
 				if (!basketController.SynchBasket())
