@@ -190,18 +190,10 @@ public class BackendCOM : MonoBehaviour, ICommandListener
 		}
 		else
 		{
-			// Commands carrying an exception are never queued, so no handler dispatched from
-			// Update sees them.
-			if (command.HasException())
+			// Commands carrying an exception are queued too: each COM handler has its error branch.
+			lock(_queueLock)	// This would typically be done from a separate thread
 			{
-				return;
-			}
-			else
-			{
-				lock(_queueLock)	// This would typically be done from a separate thread
-				{
-				    taskQueue.Enqueue(command);
-				}
+			    taskQueue.Enqueue(command);
 			}
 		}
 	}
