@@ -1,5 +1,6 @@
 using UnityEngine;
 
+namespace TaldeVex.Backend.Modifiers {
 public class Animator : MonoBehaviour
 {
 	public const float TRANSITION_OVERLAY_1_TIME = 0.5f;
@@ -361,4 +362,5 @@ public class Animator : MonoBehaviour
 		UpdateAnim();
 	}
 
+}
 }

@@ -47,11 +47,11 @@ public class CouponManager : MonoBehaviour
 		barcodeText.GetComponent<TextBox>().SetText(string.Empty);
 		switch(cp.RepresentationFormat)
 		{
-			case RepresentationFormat.CouponCode:
+			case RepresentationFormat.ALPHA_NUMERIC:
 				couponCodeText.GetComponent<TextBox>().SetText(cp.CouponCode);
                 couponWasSuccessful = cp.CouponCode != null && cp.CouponCode.Length > 0;
 				break;
-			case RepresentationFormat.Barcode:
+			case RepresentationFormat.CODE_128:
 			// Any format other than CouponCode is shown as a barcode.
 			default:
 				tex = null;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using com.clickthrough.thanksapp.level1.analytics;
 using TaldeVex.Core.Native.Analytics;
 using TaldeVex.Core.Tools;
 

@@ -314,7 +314,7 @@ public static class Global {
 		arr = null;
 	}
 
-	public static string GetGameObjectPath( GameObject obj )
+	public static string GetGameObjectPath( this GameObject obj )
 	{
 		if (obj == null)
 		{

@@ -162,12 +162,13 @@ public class GlobalData : MonoBehaviour
 
         /// <summary>
         /// Explicit values leave gaps, but Awake adds keys only for declared members, so the float
-        /// table has 13 entries, not 10001.
+        /// table has 14 entries, not 10002.
         /// </summary>
         EGFLOAT_THEME_INDEX = 1000,
         EGFLOAT_GENERAL_EXCEPTION = 9999,
 
-        EGFLOAT_NUM = 10000
+        EGFLOAT_NUM = 10000,
+        EGFLOAT_PIXEL_SCALE
     }
 
     public enum eGStrings

@@ -204,8 +204,8 @@ public static class LocalScript
 			case eLocalScriptCmd.ELSC_SUBMIT_GENDER:
 				
 				// The comparisons are exact float matches: 0 gives MALE, 1 gives FEMALE, and
-				// anything else (for example 2 or 0.5) gives UNSPECIFIED.
-				GenderChoice gender = scr.varFloat[0]==0 ? GenderChoice.MALE : scr.varFloat[0]==1 ? GenderChoice.FEMALE : GenderChoice.UNSPECIFIED;
+				// anything else (for example 2 or 0.5) gives SKIPPED.
+				GenderChoice gender = scr.varFloat[0]==0 ? GenderChoice.MALE : scr.varFloat[0]==1 ? GenderChoice.FEMALE : GenderChoice.SKIPPED;
 
 				var args = new PlayerCom.UpdatePersonalDataArgs(null,gender,null);
 

@@ -346,7 +346,7 @@ public class QuestionManager : MonoBehaviour
 						bool gameWon = false;
 						// A result ends the game. processState is switched off before the game
 						// manager is told.
-						if (Global.gameManager.GetResult(out gameWon))
+						if (Global.gameManager.GetResult(ref gameWon))
 						{
 							Global.gameManager.gameActive = false;
 							processState = eProcessState.EFS_OFF;

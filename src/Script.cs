@@ -1002,13 +1002,13 @@ public class Script:MonoBehaviour
 					CoreLogger.LogWarning(this,"<<<<                           ||||||      ACTIVATED EXCEPTION: UPDATE");
 					string[] options_text_update = new string[] {"#UPDATE_ERROR_PROCEED","#UPDATE_ERROR_UPDATE"};
 					Script[] options_link_update = new Script[] {GetComp<Script>(0), GetComp<Script>(1)};
-					Global.alertScreenManager.ShowAlertScreen(AlertScreenManager.AlertType.TWO_BUTTON,"#UPDATE_ERROR_TITLE",um.ClientUpdateMessage,options_text_update,options_link_update);
+					Global.alertScreenManager.ShowAlertScreen(AlertScreenManager.AlertType.TWO_BUTTON,"#UPDATE_ERROR_TITLE",um.ClientUpdateMessage,options_text_update,options_link_update,null);
 					break;
 				case ClientUpdateState.FORCE_UPDATE:
 					CoreLogger.LogWarning(this,"<<<<                           ||||||      ACTIVATED EXCEPTION: FORCE UPDATE");
 					string[] options_text_force = new string[] {"#UPDATE_ERROR_UPDATE"};
 					Script[] options_link_force = new Script[] {GetComp<Script>(1)};
-					Global.alertScreenManager.ShowAlertScreen(AlertScreenManager.AlertType.SINGLE_BUTTON,"#UPDATE_ERROR_TITLE",um.ClientUpdateMessage,options_text_force,options_link_force);
+					Global.alertScreenManager.ShowAlertScreen(AlertScreenManager.AlertType.SINGLE_BUTTON,"#UPDATE_ERROR_TITLE",um.ClientUpdateMessage,options_text_force,options_link_force,null);
 					break;
 				default:					
 					GetComp<Script>(0).Run();

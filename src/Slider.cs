@@ -1,4 +1,5 @@
 using UnityEngine;
+using TaldeVex.Backend.Modifiers;
 
 /// <summary>
 /// Places the object offset units below the position captured on its first Update.

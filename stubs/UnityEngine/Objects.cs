@@ -101,6 +101,7 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -192,6 +193,7 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject.audio; } }
 		public GUIText guiText { get { return gameObject.guiText; } }
 		public Camera camera { get { return gameObject.camera; } }
+		public Collider collider { get { return gameObject.collider; } }
 
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }

@@ -16,6 +16,7 @@ namespace UnityEngine
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
@@ -121,6 +122,7 @@ namespace UnityEngine
 		public Texture GetTexture(string name) { object v; return props.TryGetValue(name, out v) ? (Texture)v : null; }
 		public void SetTextureOffset(string name, Vector2 o) { props[name + "_Offset"] = o; }
 		public Vector2 GetTextureOffset(string name) { object v; return props.TryGetValue(name + "_Offset", out v) ? (Vector2)v : Vector2.zero; }
+		public void SetTextureScale(string name, Vector2 s) { props[name + "_ST"] = s; }
 		public void SetFloat(string name, float f) { props[name] = f; }
 		public float GetFloat(string name) { object v; return props.TryGetValue(name, out v) ? (float)v : 0f; }
 		public bool HasProperty(string name) { return true; }
@@ -177,6 +179,7 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public Color backgroundColor;
 		public CameraClearFlags clearFlags;
+		public TransparencySortMode transparencySortMode;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public int pixelWidth { get { return Screen.width; } }
@@ -255,6 +258,8 @@ namespace UnityEngine
 		public void Stop() { endsAt = -1; }
 		public void Pause() { endsAt = -1; }
 	}
+
+	public class AudioListener : Behaviour { }
 
 	public class AnimationClip : Object { public float length = 1f; public WrapMode wrapMode; }
 	public class AnimationState

@@ -219,6 +219,10 @@ namespace UnityEngine
 	public class GUILayoutOption { }
 	public class GUIContent { public string text; public GUIContent(string text) { this.text = text; } }
 
+	public enum EventType { MouseDown = 0, MouseUp = 1, Repaint = 7, Layout = 8 }
+	/// <summary>The host calls OnGUI once a frame, as the repaint pass.</summary>
+	public class Event { public static Event current = new Event(); public EventType type = EventType.Repaint; }
+
 	/// <summary>Immediate-mode GUI: nothing is drawn; a button is pressed when the host names its label for the next frame.</summary>
 	public static class GUI
 	{
