@@ -42,6 +42,7 @@ namespace UnityEngine
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode;
 		public int anisoLevel;
+		public int GetNativeTextureID() { return GetInstanceID(); }
 	}
 
 	/// <summary>Pixels stored bottom row first, as Unity does.</summary>

@@ -38,7 +38,7 @@ namespace TaldeVex.Backend.Com
                     {
                         // Registered before the trigger is added, so the notification exists by
                         // the time the trigger is handled.
-                        contentsController.RegisterNotification((Content)contentUnlockedCommand.Content);
+                        contentsController.RegisterNotification((TaldeVex.Domain.Model.Content)contentUnlockedCommand.Content);
                     }
 
                     // Every successful command adds a trigger, whether the item is new or not.
