@@ -1,0 +1,61 @@
+// The start's scene: the objects that the app's first scene would hold, made in code (no scene file exists),
+// and the boot scripts that scene runs, built with Global.FillScript. Used by Program and by the tests.
+using UnityEngine;
+using TaldeVex.Core.Native.SoundCue.Intrasonics;
+
+public static class StartScene
+{
+	/// <summary>The boot scripts' outcome nodes, by name: each logs its name when it runs.</summary>
+	public static readonly System.Collections.Generic.Dictionary<string, Script> Outcomes = new System.Collections.Generic.Dictionary<string, Script>();
+	public static Script Boot;
+
+	/// <summary>Creates the managers and BackendCOM (whose Awake starts the core), runs the first frame, then the boot scripts.</summary>
+	public static void Load()
+	{
+		new GameObject("GlobalData").AddComponent<GlobalData>();
+		new GameObject("TextManager").AddComponent<TextManager>();
+		new GameObject("MessageManager").AddComponent<MessageManager>();
+		new GameObject("TriggerManager").AddComponent<TriggerManager>();
+		new GameObject("IntrasonicsListener").AddComponent<IntrasonicsEventListener>();
+		new GameObject("BackendCOM").AddComponent<BackendCOM>();
+		new GameObject("ControlCOM").AddComponent<ControlCOM>();
+		UnityHost.Frame();
+
+		Boot = Node(Script.eScriptCmd.ESC_NULL, "Boot", null);
+		Under(Boot, Script.eScriptCmd.ESC_BE_INIT_GAME_COMMAND_SCRIPTS, "GameScripts", "GameDefault", "GameError");
+		Under(Boot, Script.eScriptCmd.ESC_BE_INITIALISE_GAME_RESULT_COMMAND_SCRIPTS, "GameResultScripts", "GameResultDefault", "GameResultError");
+		Under(Boot, Script.eScriptCmd.ESC_BE_INIT_CAMPAIGN_COMMAND_SCRIPTS, "CampaignScripts", "CampaignDefault", "CampaignError");
+		Under(Boot, Script.eScriptCmd.ESC_BE_INITIALISE_BASKET, "BasketScripts", "BasketDefault", "BasketError");
+		Script triggers = Under(Boot, Script.eScriptCmd.ESC_ENABLE_TRIGGER_PROCESSING, "TriggerProcessing");
+		triggers.varBool = new bool[] { true };
+		Under(Boot, Script.eScriptCmd.ESC_BE_INIT_ACTIVATION, "Activation", "ActivationSuccess", "ActivationFail", "ActivationNoGame",
+			"ActivationUpdate", "ActivationServerTimeout", "ActivationServerError", "ActivationGeneralError");
+		Boot.Run();
+	}
+
+	/// <summary>A Script node whose var arrays are empty, as the inspector leaves them.</summary>
+	static Script Node(Script.eScriptCmd cmd, string name, Transform parent)
+	{
+		Script s = null;
+		Global.FillScript(ref s, cmd, LocalScript.eLocalScriptCmd.ELSC_NULL, name);
+		s.varObj = new GameObject[0]; s.varBool = new bool[0]; s.varFloat = new float[0]; s.varString = new string[0];
+		s.varGBools = new GlobalData.eGBools[0]; s.varGFloats = new GlobalData.eGFloats[0]; s.varGStrings = new GlobalData.eGStrings[0];
+		s.transform.parent = parent;
+		return s;
+	}
+
+	/// <summary>A command node under the parent; each outcome is a DEBUG_LOG node it is handed.</summary>
+	static Script Under(Script parent, Script.eScriptCmd cmd, string name, params string[] outcomes)
+	{
+		Script s = Node(cmd, name, parent.transform);
+		s.varObj = new GameObject[outcomes.Length];
+		for (int i = 0; i < outcomes.Length; i++)
+		{
+			Script o = Node(Script.eScriptCmd.ESC_DEBUG_LOG, outcomes[i], null);
+			o.varString = new string[] { outcomes[i] };
+			Outcomes[outcomes[i]] = o;
+			s.varObj[i] = o.gameObject;
+		}
+		return s;
+	}
+}
