@@ -34,7 +34,7 @@ public static class StartScene
 	}
 
 	/// <summary>A Script node whose var arrays are empty, as the inspector leaves them.</summary>
-	static Script Node(Script.eScriptCmd cmd, string name, Transform parent)
+	public static Script Node(Script.eScriptCmd cmd, string name, Transform parent)
 	{
 		Script s = null;
 		Global.FillScript(ref s, cmd, LocalScript.eLocalScriptCmd.ELSC_NULL, name);

@@ -286,7 +286,7 @@ public class BasicFormManager : MonoBehaviour
                     {
                         errorEMailAddress.Run();
                     }
-					else if(pwdTxt.Length < 6 || pwdTxt.Equals(pwd2Txt) == false)
+					else if(pwdTxt.Length < Global.MIN_PASSWORD_LENGTH || pwdTxt.Equals(pwd2Txt) == false)
 					{
 						// Passwords under 6 characters or differing from the repeat are rejected:
 						// "abc12" fails even when both entries match.

@@ -139,6 +139,14 @@ public static class LocalScript
 			case eLocalScriptCmd.ELSC_SET_FACE:
                 break;
 
+			case eLocalScriptCmd.ELSC_BE_ACTIVATE:
+				COMRepository.GetActivationCOMInstance().Activate();
+				break;
+
+			case eLocalScriptCmd.ELSC_INIT_NEXT_GAME:
+				COMRepository.GetGameInstanceCOMInstance().InitNextGame();
+				break;
+
             case eLocalScriptCmd.ELSC_INIT_ONDEMAND_GAME:
                 Global.gameManager.InitialiseOnDemandGame((bool)scr.varBool[0]);
                 break;

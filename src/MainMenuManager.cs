@@ -71,15 +71,15 @@ public class MainMenuManager : MonoBehaviour
 			}
 			else
 			{
-				// With no list, null is passed to SetPageData. With no campaignCommand, the
-				// previous pageEntries are passed again unchanged.
+				// With no list there are no pages to set. With no campaignCommand, the previous
+				// pageEntries are passed again unchanged.
 				pageEntries = null;
 			}
 		}
 
         // Clearing the flag makes Update rescan images for the new pages.
         this.carouselImagesUpdated = false;
-		mainMenuCarousel.SetPageData(pageEntries);
+		if (pageEntries != null) mainMenuCarousel.SetPageData(pageEntries);
     }
 	
     /// <summary>
@@ -98,7 +98,7 @@ public class MainMenuManager : MonoBehaviour
         }
 		
         Global.AddDebugText("Updating Carousel...");
-		if (Global.campaignCommand != null)
+		if (Global.campaignCommand != null && pageEntries != null)
 		{
 			System.Collections.Generic.List<Campaign> featuredCampaigns = Global.campaignCommand.GetFeaturedCampaigns();
 			
@@ -114,6 +114,8 @@ public class MainMenuManager : MonoBehaviour
             Global.Assert(featuredCampaigns.Count > 0, "Cannot have a 0 length campaign list. Must have default ones");
 			
 			Global.Assert (featuredCampaigns.Count == pageEntries.Length, "Campaign count doesn't match pages:" + featuredCampaigns.Count + "   vs pages: " + pageEntries.Length);
+			// Pages not yet set for these campaigns (before SetCarousel) have nothing to update.
+			if (featuredCampaigns.Count != pageEntries.Length) return;
 			
 				foreach (Campaign campaign in featuredCampaigns)
 				{

@@ -4,7 +4,7 @@ using TaldeVex.Backend.Com;
 public class OptionsScreenManager : MonoBehaviour {
 		
 	//					OBJ REFS 					 //
-	public GameObject[] entries = new GameObject[4];
+	public GameObject[] entries = new GameObject[NUM_ENTRIES];
 	//=========================================//
 
 	private const int NUM_ENTRIES = 6;

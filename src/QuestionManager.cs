@@ -144,7 +144,7 @@ public class QuestionManager : MonoBehaviour
 		Global.FillScript(ref stateExitQuestionStateStart, Script.eScriptCmd.ESC_NULL, LocalScript.eLocalScriptCmd.ELSC_STATEEXITQUESTIONSTATESTART, "stateExitQuestionStateStart");
 		Global.FillScript(ref stateExitQuestionStateActive, Script.eScriptCmd.ESC_NULL, LocalScript.eLocalScriptCmd.ELSC_STATEEXITQUESTIONSTATEACTIVE, "stateExitQuestionStateActive");
 		Global.FillScript(ref stateExitQuestionStateTransitionOut, Script.eScriptCmd.ESC_NULL, LocalScript.eLocalScriptCmd.ELSC_STATEEXITQUESTIONSTATETRANSITIONOUT, "stateExitQuestionStateTransitionOut");
-		Global.FillScript(ref stateUpdateQuestionAnswers, Script.eScriptCmd.ESC_NULL, LocalScript.eLocalScriptCmd.ELSC_STATEEXITQUESTIONSTATETRANSITIONOUT, "stateUpdateQuestionAnswers");
+		Global.FillScript(ref stateUpdateQuestionAnswers, Script.eScriptCmd.ESC_NULL, LocalScript.eLocalScriptCmd.ELSC_STATEUPDATEQUESTIONANSWERS, "stateUpdateQuestionAnswers");
 		Global.FillScript(ref stateUpdateEliminatorAnswer, Script.eScriptCmd.ESC_NULL, LocalScript.eLocalScriptCmd.ELSC_STATEUPDATEELIMINATORANSWER, "stateUpdateEliminatorAnswer");
 	}
 	
@@ -384,7 +384,7 @@ public class QuestionManager : MonoBehaviour
 				case eQuestionFlowState.ELIMINATOR_ANSWER:
 					{
 						//Run script every update (Eg. Update Eliminated state)
-						RunScriptSafe(stateUpdateQuestionAnswers);
+						RunScriptSafe(stateUpdateEliminatorAnswer);
 					}
 					break;
 				case eQuestionFlowState.QUESTION_POSTING_ANSWER:

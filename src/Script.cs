@@ -314,7 +314,7 @@ public class Script:MonoBehaviour
 			// time. With no float it runs now.
 			if(varObj.Length >= 2) {
 				if(varFloat.Length > 0) {
-					gameObject.SetActive(true);		// Ensure am active in order to run the timer!
+					gameObject.GetComponent<Script>().enabled = true;		// Ensure am enabled in order to run the timer!
 					startTime = DateTime.Now;
 					delayTime = varFloat[0];
 					postScript = varObj[1];
@@ -418,7 +418,7 @@ public class Script:MonoBehaviour
 			Global.audioCOM.StartMusic((AudioCOM.eMusic)varFloat[0]);
 			break;
  		case eScriptCmd.ESC_CHAIN_MUSIC: 					// Chain a piece of music onto the end of existing
-			Global.audioCOM.StartMusic((AudioCOM.eMusic)varFloat[0]);
+			Global.audioCOM.ChainMusic((AudioCOM.eMusic)varFloat[0]);
 			break;
 		case eScriptCmd.ESC_DELAY:
 			// Enabling the component lets Update count scriptTime. The children run on the first
@@ -816,9 +816,9 @@ public class Script:MonoBehaviour
 			break;
 		case eScriptCmd.ESC_IF_ANDROID:
 			if(Global.iPhoneTest) return false;
-			return false;
+			return Application.platform == RuntimePlatform.Android;
 		case eScriptCmd.ESC_IF_IOS:
-			break;
+			return Global.iPhoneTest || Application.platform == RuntimePlatform.IPhonePlayer;
 		case eScriptCmd.ESC_SHOW_SINGLE:
 			if(varObj[0].GetComponent<ShowSystem>() != null) {
 				varObj[0].GetComponent<ShowSystem>().ShowSingle(varBool[0], varBool.Length>1 ? varBool[1] : false);

@@ -92,7 +92,7 @@ public class TextManager : MonoBehaviour
 
             if( exCollumns[ 0 ].Length > 0 ) {
                 for( int i = 2; i < exCollumns.Length; i++ ) {
-                    if( i <= 32 ) {
+                    if( i - 2 < textDatabase.Length ) {
                         //trim off the leading and trailing quotes from the string.
                         string contentString = exCollumns[ i ];
                         contentString = contentString.TrimStart( new char[]{ '"' } );
@@ -104,10 +104,9 @@ public class TextManager : MonoBehaviour
                         }
 
                         if( textDatabase[ i - 2 ].ContainsKey( exCollumns[ 0 ].ToUpper() ) ) {
-                            CoreLogger.LogWarning( this, "Text key already used in file: " + exCollumns[ 0 ].ToUpper() + " in language " + i );
-                            continue;
+                            CoreLogger.LogDebug( this, "Text key replaced: " + exCollumns[ 0 ].ToUpper() + " in language " + i );
                         }
-                        textDatabase[ i - 2 ].Add( exCollumns[ 0 ].ToUpper(), contentString );
+                        textDatabase[ i - 2 ][ exCollumns[ 0 ].ToUpper() ] = contentString;
                     }
                     else {
                         CoreLogger.LogDebug( this, "Too many languages in language file. Shorten language or increase game maximum limit" );

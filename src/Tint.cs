@@ -215,7 +215,7 @@ public class Tint : MonoBehaviour
 
 	public void TintGlobalColour(GlobalData.eColours colIndex, float tintTimeParam)
 	{
-		if((int)colIndex > LocalGlobal.data.colours.Length)
+		if((int)colIndex >= LocalGlobal.data.colours.Length)
 		{
 			Debug.DebugBreak();
 		}

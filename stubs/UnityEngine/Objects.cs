@@ -111,11 +111,25 @@ namespace UnityEngine
 			c.name = name;
 			components.Add(c);
 			if (type == typeof(Transform)) return c;
+			Serialized(c);
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type rt in new[] { req.m_Type0, req.m_Type1 })
 					if (rt != null && GetComponent(rt) == null) AddComponent(rt);
 			UnityHost.Added(c);
 			return c;
+		}
+
+		/// <summary>Unity deserialises a component's serialised fields: arrays, lists and strings are never null.</summary>
+		static void Serialized(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null) continue;
+					if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
 		}
 
 		public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }

@@ -103,7 +103,9 @@ namespace UnityEngine
 		public static Touch[] touches = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-		public static Vector3 mousePosition;
+		static Vector3 mouse;
+		/// <summary>As on a phone, the first touch stands for the mouse.</summary>
+		public static Vector3 mousePosition { get { return touches.Length > 0 ? (Vector3)touches[0].position : mouse; } set { mouse = value; } }
 		public static readonly HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
 		public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		public static readonly HashSet<string> buttonsDown = new HashSet<string>();

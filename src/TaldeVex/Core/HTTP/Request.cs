@@ -70,9 +70,12 @@ namespace TaldeVex.Core.HTTP
 					catch (AggregateException e)
 					{
 						Exception inner = e.GetBaseException();
-						if (inner is SocketException)
+						for (Exception cause = inner; cause != null; cause = cause.InnerException)
 						{
-							throw inner;
+							if (cause is SocketException)
+							{
+								throw cause;
+							}
 						}
 						if (inner is OperationCanceledException && cancel.IsCancellationRequested)
 						{
