@@ -50,6 +50,22 @@ public class ScriptTests
 	}
 
 	[Fact]
+	public void TheRemappedNextGameCommandReachesTheGameCom()
+	{
+		App.Boot();
+		App.Until(() => App.Ran("ActivationFail"), "the boot");
+		Assert.False(App.Ran("GameDefault") || App.Ran("GameError"));
+		// As a scene loads it: the command is set before Awake, which remaps it to LocalScript.
+		GameObject node = new GameObject("NextGame");
+		node.SetActive(false);
+		Script next = node.AddComponent<Script>();
+		next.cmd = Script.eScriptCmd.ESC_INIT_NEXT_GAME;
+		node.SetActive(true);
+		next.Run();
+		App.Until(() => App.Ran("GameDefault") || App.Ran("GameError"), "the game command's outcome");
+	}
+
+	[Fact]
 	public void SwitchAndPlatformTestsPickTheirBranch()
 	{
 		App.Boot();
