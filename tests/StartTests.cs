@@ -15,7 +15,6 @@ public class StartTests
 		Assert.Contains("startIntrasonics IntrasonicsListener", App.NativeCalls);
 		Assert.Contains("getUnlockedAssets", App.NativeCalls);
 		Assert.True(App.Requested("gameclient/getApplicationId.html"));
-		System.IO.File.WriteAllLines("/tmp/testlog.txt", App.Log());
 		Assert.Empty(App.Exceptions());
 	}
 }
