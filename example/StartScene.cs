@@ -17,6 +17,7 @@ public static class StartScene
 		new GameObject("MessageManager").AddComponent<MessageManager>();
 		new GameObject("TriggerManager").AddComponent<TriggerManager>();
 		new GameObject("IntrasonicsListener").AddComponent<IntrasonicsEventListener>();
+		Screens.Load();
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
 		new GameObject("ControlCOM").AddComponent<ControlCOM>();
 		UnityHost.Frame();

@@ -173,12 +173,21 @@ namespace UnityEngine
 			{
 				Component cc = (Component)c.Copy();
 				cc.gameObject = copy; cc.destroyed = false;
-				if (cc is MonoBehaviour) ((MonoBehaviour)cc).ResetRuntime();
+				if (cc is MonoBehaviour) { ((MonoBehaviour)cc).ResetRuntime(); Unserialized(cc); }
 				copy.components.Add(cc);
 				UnityHost.Added(cc);
 			}
 			foreach (Transform child in t.children.ToArray()) child.gameObject.Clone(ct);
 			return copy;
+		}
+
+		/// <summary>Unity copies a script's serialized fields only: the others start as its field initializers leave them.</summary>
+		static void Unserialized(Component copy)
+		{
+			object fresh = Activator.CreateInstance(copy.GetType(), true);
+			for (Type t = copy.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) f.SetValue(copy, f.GetValue(fresh));
 		}
 	}
 

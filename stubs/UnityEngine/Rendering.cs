@@ -133,6 +133,7 @@ namespace UnityEngine
 	{
 		Material[] _materials = { new Material(Shader.Find("Diffuse")) };
 		public bool enabled = true;
+		internal bool wasVisible;
 		public Material material { get { return _materials[0]; } set { _materials[0] = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return _materials; } set { _materials = value; } }

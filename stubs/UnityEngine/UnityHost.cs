@@ -57,6 +57,7 @@ namespace UnityEngine
 				foreach (Coroutine c in b.coroutines.ToArray()) if (c.startFrame != Time.frameCount) c.Step();
 			}
 			foreach (MonoBehaviour b in live) if (b.started && Live(b)) Call(b, "LateUpdate", null);
+			foreach (GameObject g in AllObjects()) Visibility(g);
 			foreach (MonoBehaviour b in live) if (b.started && Live(b)) Call(b, "OnGUI", null);
 			List<KeyValuePair<Object, float>> due;
 			lock (toDestroy) { due = toDestroy.Where(d => d.Value <= Time.time).ToList(); toDestroy.RemoveAll(d => d.Value <= Time.time); }
@@ -84,6 +85,15 @@ namespace UnityEngine
 			foreach (GameObject go in AllObjects()) DestroyNow(go);
 			lock (objects) objects.Clear();
 			lock (toDestroy) toDestroy.Clear();
+		}
+
+		/// <summary>OnBecameVisible/OnBecameInvisible to the scripts beside a renderer whose isVisible changed (no camera culling).</summary>
+		static void Visibility(GameObject g)
+		{
+			Renderer r = g.renderer;
+			if (r == null || r.isVisible == r.wasVisible) return;
+			r.wasVisible = r.isVisible;
+			foreach (MonoBehaviour b in g.GetComponents<MonoBehaviour>()) if (b.awoken) Call(b, r.wasVisible ? "OnBecameVisible" : "OnBecameInvisible", null);
 		}
 
 		static bool Live(MonoBehaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
