@@ -18,6 +18,7 @@ public static class App
 {
 	static Dictionary<FieldInfo, object> initial;
 	static readonly List<string> log = new List<string>();
+	static DateTime lastLog;
 	public static string DataPath;
 
 	[DllImport("__Internal")] static extern IntPtr standInCalls();
@@ -30,13 +31,16 @@ public static class App
 	{
 		if (initial == null)
 		{
-			Debug.Logged += (type, text) => { lock (log) log.Add(type + ": " + text); };
+			Debug.Logged += (type, text) => { lock (log) { log.Add(type + ": " + text); lastLog = DateTime.Now; } };
 			initial = Statics().ToDictionary(f => f, f => f.GetValue(null));
 			BackendServer.Start(0);
 			PointConfigAt(BackendServer.Port);
 		}
 		else
 		{
+			// The last app's worker threads must be done before its state is put back: they would
+			// otherwise reach the next app's repository half made.
+			UnityHost.RunUntil(() => { lock (log) return (DateTime.Now - lastLog).TotalMilliseconds > 600; }, 10);
 			UnityHost.Reset();
 			foreach (KeyValuePair<FieldInfo, object> f in initial) f.Key.SetValue(null, f.Value);
 		}

@@ -50,11 +50,11 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void TheRemappedNextGameCommandReachesTheGameCom()
+	public void TheRemappedNextGameCommandAsksTheCoreForTheNextGame()
 	{
 		App.Boot();
 		App.Until(() => App.Ran("ActivationFail"), "the boot");
-		Assert.False(App.Ran("GameDefault") || App.Ran("GameError"));
+		Assert.False(App.Logged("Command [[GameCommand"));
 		// As a scene loads it: the command is set before Awake, which remaps it to LocalScript.
 		GameObject node = new GameObject("NextGame");
 		node.SetActive(false);
@@ -62,7 +62,7 @@ public class ScriptTests
 		next.cmd = Script.eScriptCmd.ESC_INIT_NEXT_GAME;
 		node.SetActive(true);
 		next.Run();
-		App.Until(() => App.Ran("GameDefault") || App.Ran("GameError"), "the game command's outcome");
+		App.Until(() => App.Logged("Command [[GameCommand"), "the next game's command");
 	}
 
 	[Fact]

@@ -59,17 +59,17 @@ namespace TaldeVex.Core.HTTP
 				{
 					try
 					{
-						using (HttpResponseMessage answer = client.SendAsync(message, cancel.Token).Result)
+						using (HttpResponseMessage answer = client.Send(message, cancel.Token))
+						using (System.IO.MemoryStream body = new System.IO.MemoryStream())
 						{
 							state = RequestState.Reading;
-							Response read = new Response((int)answer.StatusCode, answer.Content.ReadAsByteArrayAsync(cancel.Token).Result);
-							response = read;
+							answer.Content.ReadAsStream(cancel.Token).CopyTo(body);
+							response = new Response((int)answer.StatusCode, body.ToArray());
 							state = RequestState.Done;
 						}
 					}
-					catch (AggregateException e)
+					catch (Exception inner)
 					{
-						Exception inner = e.GetBaseException();
 						for (Exception cause = inner; cause != null; cause = cause.InnerException)
 						{
 							if (cause is SocketException)
