@@ -182,7 +182,7 @@ namespace TaldeVex.Backend.Com
 				{
 					analyticsController.SendPlayVideoEvent(buttonLabel,
 					                                       basketItemCacheId.ClientId, basketItemCacheId.ContentId, url,
-					                                       campaign.Title,
+					                                       GetContent(basketItemCacheId).Title,
 					                                       campaign.CampaignId, campaign.Title, campaign.ArticleId, campaign.Version);
 				}
 				else
