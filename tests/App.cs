@@ -7,7 +7,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using Backend;
+using com.clickthrough.thanksapp.level1.analytics;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +44,9 @@ public static class App
 			// otherwise reach the next app's repository half made.
 			UnityHost.RunUntil(() => { lock (log) return (DateTime.Now - lastLog).TotalMilliseconds > 600; }, 10);
 			UnityHost.Reset();
+			lock (EasyAnalytics.Sent) EasyAnalytics.Sent.Clear();
+			EtceteraStandIn.Calls.Clear();
+			EtceteraStandIn.Notifications.Clear();
 			foreach (KeyValuePair<FieldInfo, object> f in initial) f.Key.SetValue(null, f.Value);
 		}
 		if (!restart)
@@ -68,6 +73,24 @@ public static class App
 		string config = Path.Combine(to, "Core", "config.txt");
 		File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:18080", "127.0.0.1:" + port));
 		Environment.SetEnvironmentVariable("UNITY_RESOURCES", to);
+	}
+
+	/// <summary>Boots a fresh install with config lines set ("key=value") or removed ("key"); the shipped config is put back after.</summary>
+	public static void BootWith(params string[] lines)
+	{
+		string config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES") ?? "", "Core", "config.txt"), shipped = null;
+		try
+		{
+			Boot(beforeLoad: () =>
+			{
+				config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt");
+				string text = shipped = File.ReadAllText(config);
+				foreach (string line in lines)
+					text = Regex.Replace(text, "(?m)^" + Regex.Escape(line.Split('=')[0]) + "=.*$", line.Contains('=') ? line : "");
+				File.WriteAllText(config, text);
+			});
+		}
+		finally { if (shipped != null) File.WriteAllText(config, shipped); }
 	}
 
 	static IEnumerable<FieldInfo> Statics()

@@ -15,37 +15,12 @@ using UnityEngine;
 using Xunit;
 
 [Collection("App")]
-public class ServicesTests : IDisposable
+public class ServicesTests
 {
-	/// <summary>App.Boot does not stop the last boot's worker threads: let them finish (the log goes quiet) first.</summary>
-	static void Settle()
-	{
-		for (int i = 0, lines = -1; i < 40 && App.Log().Length != lines; i++)
-		{
-			lines = App.Log().Length;
-			System.Threading.Thread.Sleep(500);
-		}
-	}
-
-	public void Dispose() { Settle(); }
-
 	/// <summary>Boots a fresh install with config lines set ("key=value") or removed ("key"), then puts the shipped config back.</summary>
 	static void BootWith(params string[] lines)
 	{
-		string config = null, shipped = null;
-		lock (EasyAnalytics.Sent) EasyAnalytics.Sent.Clear();
-		try
-		{
-			App.Boot(beforeLoad: () =>
-			{
-				config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt");
-				string text = shipped = File.ReadAllText(config);
-				foreach (string line in lines)
-					text = Regex.Replace(text, "(?m)^" + Regex.Escape(line.Split('=')[0]) + "=.*$", line.Contains('=') ? line : "");
-				File.WriteAllText(config, text);
-			});
-		}
-		finally { if (shipped != null) File.WriteAllText(config, shipped); }
+		App.BootWith(lines);
 		App.Until(() => App.Ran("ActivationFail") && App.Ran("CampaignDefault") && App.Ran("BasketDefault"), "the boot scripts' outcomes");
 	}
 
@@ -76,7 +51,6 @@ public class ServicesTests : IDisposable
 		changed.SoundOn = false;
 		settings.SetSettings(changed);
 
-		Settle();
 		App.Boot(restart: true);
 		App.Until(() => App.Ran("BasketDefault"), "the basket outcome");
 		settings = COMRepository.GetSettingsCOMInstance();
@@ -132,8 +106,6 @@ public class ServicesTests : IDisposable
 	public void UtilitiesReachTheDevice()
 	{
 		BootWith();
-		EtceteraStandIn.Calls.Clear();
-		EtceteraStandIn.Notifications.Clear();
 		UtilityCOM utility = COMRepository.GetUtilityCOMInstance();
 		utility.PlayMovie("http://127.0.0.1/video.mp4", 0, true, ScalingMode.Fill, true, false, true);
 		utility.ShowWebView("http://127.0.0.1/page", false);
