@@ -484,7 +484,7 @@ namespace TaldeVex.Core.Controller
                     smsInfo = new SmsInfo();
                     smsInfo.SmsKeyword = getPaymentInfoResponse.SmsKeyword;
                     smsInfo.SmsMessageBody = getPaymentInfoResponse.SmsKeyword;
-                    smsInfo.SmsKeyword = getPaymentInfoResponse.SmsKeyword;
+                    smsInfo.SmsShortCode = getPaymentInfoResponse.SmsShortCode;
                 }
                 // Non-SUCCESS codes are not thrown. They are mapped to a PaymentResponseState and
                 // returned with smsInfo left null.

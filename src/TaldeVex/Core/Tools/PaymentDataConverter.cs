@@ -81,7 +81,7 @@ namespace TaldeVex.Core.Tools
 
 			retrunCodeGroupingMap.Add ("TOO_LATE_TO_PAY", PaymentResponseState.TooLateToPay);
 
-			retrunCodeGroupingMap.Add ("MAX_ALLOWED_UNCONFIRMED_PAYMENT_REACHED", PaymentResponseState.ReachedMaxPaymentAllowed);
+			retrunCodeGroupingMap.Add ("MAX_ALLOWED_UNCONFIRMED_PAYMENT_REACHED", PaymentResponseState.MaxAllowedUnconfirmedPaymentReached);
 			retrunCodeGroupingMap.Add ("REACHED_MAX_PAYMENT_ALLOWED", PaymentResponseState.ReachedMaxPaymentAllowed);
 
 			retrunCodeGroupingMap.Add ("INVALID_GAME", PaymentResponseState.GameNotFound); //Game specified in the request parameters is not valid.
