@@ -19,6 +19,7 @@ public static class StartScene
 		new GameObject("IntrasonicsListener").AddComponent<IntrasonicsEventListener>();
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
 		new GameObject("ControlCOM").AddComponent<ControlCOM>();
+		PaymentScreens.Load();
 		UnityHost.Frame();
 
 		Boot = Node(Script.eScriptCmd.ESC_NULL, "Boot", null);

@@ -20,8 +20,10 @@ namespace Backend
 	/// </summary>
 	public static partial class BackendServer
 	{
-		/// <summary>Pay and top-up succeed only when set; otherwise they answer LACK_OF_CARD_BALANCE.</summary>
+		/// <summary>Pay and top-up succeed only when set; otherwise they answer LACK_OF_CARD_BALANCE (or BillingRefusal).</summary>
 		public static volatile bool BillingAccepts;
+		/// <summary>The code a refused pay or top-up answers instead of LACK_OF_CARD_BALANCE, when set (never SUCCESS).</summary>
+		public static volatile string BillingRefusal;
 		/// <summary>Every XML call answers RETRY with a retryPeriod of BlackoutRetryPeriod ms.</summary>
 		public static volatile bool Blackout;
 		public static volatile int BlackoutRetryPeriod = 2000;
@@ -94,7 +96,7 @@ namespace Backend
 			}
 			BillingAccepts = Blackout = FailCalls = NoGame = false;
 			BlackoutRetryPeriod = 2000;
-			ClientUpdate = null;
+			ClientUpdate = BillingRefusal = null;
 		}
 
 		/// <summary>Marks an application id activated, as an activation SMS would.</summary>

@@ -90,7 +90,7 @@ namespace Backend
 				case "E-WALLET":
 				case "SMS":
 				case "INAPP":
-					return BillingAccepts ? Paid(c, app) : Response("LACK_OF_CARD_BALANCE");
+					return BillingAccepts ? Paid(c, app) : Refusal();
 				default:
 					return Response("PAYMENT_TYPE_NOT_SUPPORTED");
 			}
@@ -100,7 +100,13 @@ namespace Backend
 		{
 			if (PaymentGame(c) == null) return Response("GAME_ID_NOT_FOUND");
 			if (string.IsNullOrEmpty(c.Get("topUpType"))) return Response("TOP_UP_TYPE_MISSING");
-			return BillingAccepts ? Paid(c, app) : Response("LACK_OF_CARD_BALANCE");
+			return BillingAccepts ? Paid(c, app) : Refusal();
+		}
+
+		static XElement Refusal()
+		{
+			string code = BillingRefusal;
+			return Response(string.IsNullOrEmpty(code) || code == "SUCCESS" ? "LACK_OF_CARD_BALANCE" : code);
 		}
 
 		static XElement Paid(Call c, AppState app)
