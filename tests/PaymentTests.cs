@@ -19,14 +19,24 @@ public class PaymentTests : IDisposable
 {
 	static string resources;
 	readonly RuntimePlatform platform = Application.platform;
-	public void Dispose() { if (resources != null) Environment.SetEnvironmentVariable("UNITY_RESOURCES", resources); Application.platform = platform; }
+	bool booted;
+
+	/// <summary>Puts back the Resources folder and platform, and ends the booted app's scheduled tasks (the cache
+	/// cleaner), whose thread outlives the next boot.</summary>
+	public void Dispose()
+	{
+		if (booted) ControllerRepository.GetScheduleControllerInstance().AbortAllTasks();
+		if (resources != null) Environment.SetEnvironmentVariable("UNITY_RESOURCES", resources);
+		Application.platform = platform;
+	}
 
 	/// <summary>A phone that can send SMS in the background; the SMS goes to the phone stand-in.</summary>
 	class BackgroundSms : IOSSmsManager { public override bool CanSendSmsInBackground() { return true; } }
 
 	/// <summary>Boots on the shipped config with ClientStatus sync and these "key=value" lines, and waits for the game.</summary>
-	static void Boot(RuntimePlatform platform = RuntimePlatform.IPhonePlayer, bool backgroundSms = false, params string[] config)
+	void Boot(RuntimePlatform platform = RuntimePlatform.IPhonePlayer, bool backgroundSms = false, params string[] config)
 	{
+		booted = true;
 		App.Boot(beforeLoad: () =>
 		{
 			Application.platform = platform;
