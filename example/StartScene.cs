@@ -20,7 +20,6 @@ public static class StartScene
 		Screens.Load();
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
 		new GameObject("ControlCOM").AddComponent<ControlCOM>();
-		PaymentScreens.Load();
 		UnityHost.Frame();
 
 		Boot = Node(Script.eScriptCmd.ESC_NULL, "Boot", null);

@@ -10,6 +10,7 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using Backend;
 using com.clickthrough.thanksapp.level1.analytics;
+using TaldeVex.Core.Controller;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,7 @@ public static class App
 		{
 			// The last app's worker threads must be done before its state is put back: they would
 			// otherwise reach the next app's repository half made.
+			ControllerRepository.GetScheduleControllerInstance().AbortAllTasks();
 			UnityHost.RunUntil(() => { lock (log) return (DateTime.Now - lastLog).TotalMilliseconds > 600; }, 10);
 			UnityHost.Reset();
 			lock (EasyAnalytics.Sent) EasyAnalytics.Sent.Clear();
@@ -76,13 +78,15 @@ public static class App
 	}
 
 	/// <summary>Boots a fresh install with config lines set ("key=value") or removed ("key"); the shipped config is put back after.</summary>
-	public static void BootWith(params string[] lines)
+	public static void BootWith(params string[] lines) { BootWith(null, lines); }
+	public static void BootWith(Action beforeLoad, params string[] lines)
 	{
 		string config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES") ?? "", "Core", "config.txt"), shipped = null;
 		try
 		{
 			Boot(beforeLoad: () =>
 			{
+				if (beforeLoad != null) beforeLoad();
 				config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt");
 				string text = shipped = File.ReadAllText(config);
 				foreach (string line in lines)

@@ -17,18 +17,9 @@ using Xunit;
 [Collection("App")]
 public class PaymentTests : IDisposable
 {
-	static string resources;
 	readonly RuntimePlatform platform = Application.platform;
-	bool booted;
 
-	/// <summary>Puts back the Resources folder and platform, and ends the booted app's scheduled tasks (the cache
-	/// cleaner), whose thread outlives the next boot.</summary>
-	public void Dispose()
-	{
-		if (booted) ControllerRepository.GetScheduleControllerInstance().AbortAllTasks();
-		if (resources != null) Environment.SetEnvironmentVariable("UNITY_RESOURCES", resources);
-		Application.platform = platform;
-	}
+	public void Dispose() { Application.platform = platform; }
 
 	/// <summary>A phone that can send SMS in the background; the SMS goes to the phone stand-in.</summary>
 	class BackgroundSms : IOSSmsManager { public override bool CanSendSmsInBackground() { return true; } }
@@ -36,63 +27,13 @@ public class PaymentTests : IDisposable
 	/// <summary>Boots on the shipped config with ClientStatus sync and these "key=value" lines, and waits for the game.</summary>
 	void Boot(RuntimePlatform platform = RuntimePlatform.IPhonePlayer, bool backgroundSms = false, params string[] config)
 	{
-		booted = true;
-		App.Boot(beforeLoad: () =>
+		App.BootWith(() =>
 		{
 			Application.platform = platform;
 			if (backgroundSms) typeof(SmsManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new BackgroundSms());
-			string from = resources = Environment.GetEnvironmentVariable("UNITY_RESOURCES"), to = from + "-payment";
-			foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-			{
-				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(to, Path.GetRelativePath(from, f))));
-				File.Copy(f, Path.Combine(to, Path.GetRelativePath(from, f)), true);
-			}
-			string file = Path.Combine(to, "Core", "config.txt");
-			string[] lines = File.ReadAllLines(file);
-			foreach (string c in config.Append("PlayerController.ClientSyncAPI=ClientStatus"))
-				lines = lines.Select(l => l.StartsWith(c.Split('=')[0] + "=") ? c : l).ToArray();
-			File.WriteAllLines(file, lines);
-			Environment.SetEnvironmentVariable("UNITY_RESOURCES", to);
-		});
+		}, config.Append("PlayerController.ClientSyncAPI=ClientStatus").ToArray());
 		Global.triggerManager.ProcessTriggers(false);	// no trigger popup in the alert the payment answers go to
-		Screens();
 		App.Until(() => ControllerRepository.GetGameControllerInstance().GetNextGameInstance() != null, "the scheduled game");
-	}
-
-	/// <summary>Until the scene's alert and busy screens land: bare ones holding the parts their managers fill in.</summary>
-	static void Screens()
-	{
-		if (Global.busyScreenManager == null)
-		{
-			GameObject busy = new GameObject("BusyScreen");
-			Child(Child(busy, "BusyDialog"), "ProgressText").AddComponent<TextBox>();
-			BusyScreenManager b = busy.AddComponent<BusyScreenManager>();
-			b.showScript = new[] { Node(), Node() };
-			b.hideScript = new[] { Node(), Node() };
-		}
-		if (Global.alertScreenManager == null)
-		{
-			GameObject alert = new GameObject("AlertScreen"), parts = Child(alert, "Parts");
-			parts.SetActive(false);
-			AlertScreenManager a = alert.AddComponent<AlertScreenManager>();
-			GameObject[] p = new[] { "Button0", "Button1", "Button2", "Button3", "Image", "Title", "Text", "TextRight" }.Select(n => Child(parts, n)).ToArray();
-			foreach (GameObject o in p) o.AddComponent<ShowSystem>();
-			a.buttons = p.Take(4).ToArray();
-			foreach (GameObject o in a.buttons) { o.AddComponent<Button>(); Child(o, "Label").AddComponent<TextBox>(); }
-			a.alertDialogImage = p[4];
-			a.alertDialogTitle = p[5].AddComponent<TextBox>();
-			a.alertDialogText = p[6].AddComponent<TextBox>();
-			a.alertDialogTextRight = p[7].AddComponent<TextBox>();
-			a.showScript = new[] { Node(), Node() };
-			a.hideScript = new[] { Node(), Node() };
-		}
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject c = new GameObject(name);
-		c.transform.parent = parent.transform;
-		return c;
 	}
 
 	static Script Node(Script.eScriptCmd cmd = Script.eScriptCmd.ESC_NULL, params float[] f)
@@ -110,9 +51,9 @@ public class PaymentTests : IDisposable
 	/// <summary>ESC_INIT_PAYMENT, then the options page shown.</summary>
 	static void Options()
 	{
-		int shown = Count("[/_PaymentOptionsShow]");
+		int shown = Count("[/_ShowPaymentOptions]");
 		Node(Script.eScriptCmd.ESC_INIT_PAYMENT).Run();
-		App.Until(() => Count("[/_PaymentOptionsShow]") > shown, "the payment options page");
+		App.Until(() => Count("[/_ShowPaymentOptions]") > shown, "the payment options page");
 	}
 
 	/// <summary>The entries shown, in order coupon, card, SMS, e-wallet, in-app: T or F each.</summary>
