@@ -494,9 +494,8 @@ namespace TaldeVex.Core.Controller
 				count = 3;
 				break;
 			}	
-			// The loop runs to count inclusive, so "A" yields 2 answers (sequence 0 and 1), "B" 3,
-			// "C" 4, and any other letter 1 answer with sequence 0.
-			for (int i = 0; i <= count; i++) {
+			// "A" yields 1 answer (sequence 0), "B" 2, "C" 3, and any other letter none.
+			for (int i = 0; i < count; i++) {
 				Answer answer = new Answer();
 				answer.QuestionSequenceNumber = i;
 				answer.Success = true;

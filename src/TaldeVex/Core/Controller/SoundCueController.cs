@@ -92,7 +92,7 @@ namespace TaldeVex.Core.Controller
 			if (actualEvent is IntrasonicsEvent)
 			{
 				IntrasonicsEvent intrasonicsEventData = (IntrasonicsEvent)actualEvent;
-				// Only TRIGGER_EVENT timing events are forwarded. Other types and non-Intrasonics
+				// Only ID_EVENT timing events are forwarded. Other types and non-Intrasonics
 				// events are ignored.
 				switch(intrasonicsEventData.TimingEventInfo.TimingEventType)
 				{

@@ -69,25 +69,25 @@ namespace TaldeVex.Core.Network
 			for (;;) {		
 				try {
 					lock (_padLock) {
-					}
-					if ((NetworkUtils.NetworkState () != NetworkAvailability.None)) {
-						if (!connected) {
+						if ((NetworkUtils.NetworkState () != NetworkAvailability.None)) {
+							if (!connected) {
+								foreach (INetworkEventListener networkEventListener in registeredListeners) {
+									if (networkEventListener != null) {
+										// NetworkState is read again here, so the event may report a
+										// different connection type than the check above.
+										CallOnInternetConnect (networkEventListener, new NetworkEvent (NetworkUtils.NetworkState ()));
+									}
+								}
+								connected = true;
+							}
+						} else if (connected) {
 							foreach (INetworkEventListener networkEventListener in registeredListeners) {
 								if (networkEventListener != null) {
-									// NetworkState is read again here, so the event may report a
-									// different connection type than the check above.
-									CallOnInternetConnect (networkEventListener, new NetworkEvent (NetworkUtils.NetworkState ()));
+									CallOnInternetDisconnect (networkEventListener, new NetworkEvent (NetworkAvailability.None));
 								}
-							}
-							connected = true;
+							}							
+							connected = false;
 						}
-					} else if (connected) {
-						foreach (INetworkEventListener networkEventListener in registeredListeners) {
-							if (networkEventListener != null) {
-								CallOnInternetDisconnect (networkEventListener, new NetworkEvent (NetworkAvailability.None));
-							}
-						}							
-						connected = false;
 					}
 					Thread.Sleep (SLEEP_INTERVAL_INMILLIS);
 				} catch (ApplicationException) {
@@ -103,7 +103,7 @@ namespace TaldeVex.Core.Network
 		{
 			Initialize ();
 
-			registeredListeners.Add (networkEventListener);
+			lock (_padLock) registeredListeners.Add (networkEventListener);
 			if (connected) {
 				if (networkEventListener != null) {
 					CallOnInternetConnect (networkEventListener, new NetworkEvent (NetworkUtils.NetworkState ()));
@@ -117,7 +117,7 @@ namespace TaldeVex.Core.Network
 
 		public void RemoveNetworkEventListener (INetworkEventListener networkEventListener)
 		{
-			registeredListeners.Remove (networkEventListener);
+			lock (_padLock) registeredListeners.Remove (networkEventListener);
 		}
 
 		private void CallOnInternetConnect (INetworkEventListener networkEventListener,
