@@ -2,6 +2,7 @@
 // and the boot scripts that scene runs, built with Global.FillScript. Used by Program and by the tests.
 using UnityEngine;
 using TaldeVex.Core.Native.SoundCue.Intrasonics;
+using TaldeVex.Core.Native.AR;
 
 public static class StartScene
 {
@@ -19,6 +20,10 @@ public static class StartScene
 		new GameObject("IntrasonicsListener").AddComponent<IntrasonicsEventListener>();
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
 		new GameObject("ControlCOM").AddComponent<ControlCOM>();
+		// The AR camera, off until the AR view opens (the OpenAR node, as a scene button would run it).
+		GameObject ar = new GameObject("ARCamera");
+		ar.SetActive(false);
+		ar.AddComponent<QCARBehaviour>(); ar.AddComponent<VuphoriaEventListener>(); ar.AddComponent<CloudRecoBehaviour>(); ar.AddComponent<VuphoriaCloudEventListener>();
 		UnityHost.Frame();
 
 		Boot = Node(Script.eScriptCmd.ESC_NULL, "Boot", null);
@@ -30,6 +35,8 @@ public static class StartScene
 		triggers.varBool = new bool[] { true };
 		Under(Boot, Script.eScriptCmd.ESC_BE_INIT_ACTIVATION, "Activation", "ActivationSuccess", "ActivationFail", "ActivationNoGame",
 			"ActivationUpdate", "ActivationServerTimeout", "ActivationServerError", "ActivationGeneralError");
+		Script openAr = Node(Script.eScriptCmd.ESC_ACTIVATE, "OpenAR", null);
+		openAr.varObj = new GameObject[] { ar }; openAr.varBool = new bool[] { true };
 		Boot.Run();
 	}
 
