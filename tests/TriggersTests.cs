@@ -10,14 +10,33 @@ using Xunit;
 
 /// <summary>Triggers (sound cue, AR, timed and on-download, migration) unlocking campaign contents from the start.</summary>
 [Collection("App")]
-public class TriggersTests
+public class TriggersTests : IDisposable
 {
+	public void Dispose() { Quiet(); }
+
+	/// <summary>Harness aid until App.Boot does it: this run's scheduled tasks, backend calls in flight and the game
+	/// controller's finalizer (all look the controllers up) must not outlast the run into the next boot's reset.</summary>
+	static void Quiet()
+	{
+		ControllerRepository.GetScheduleControllerInstance().AbortAllTasks();
+		UnityHost.RunUntil(() => App.Log().Count(l => l.Contains("SERVER_REQUEST|")) <= App.Log().Count(l => l.Contains("SERVER_RESPONSE|")), 10);
+		UnityHost.Frames(20);
+		GC.SuppressFinalize(ControllerRepository.GetGameControllerInstance());
+	}
+
 	// The native stand-in reads UNLOCKED_ASSETS with getenv; Environment.SetEnvironmentVariable does not reach it.
 	[DllImport("libc")] static extern int setenv(string name, string value, int overwrite);
 	[DllImport("libc")] static extern int unsetenv(string name);
 
 	/// <summary>Runs frames until the first campaign sync has registered the triggers (Migrate runs right after).</summary>
 	static void Synced() { App.Until(() => App.Logged("Migrating the data"), "the first campaign sync", 30); }
+
+	/// <summary>Waits for Migrate to end (it clears the data, then stores the player once more), so no thread of this run outlives the test.</summary>
+	static void Migrated()
+	{
+		App.Until(() => ControllerRepository.GetPlayerControllerInstance().MigrationData == null, "the end of the migration");
+		UnityHost.Frames(10);
+	}
 
 	static BasketItem Item(long contentId)
 	{
@@ -31,11 +50,12 @@ public class TriggersTests
 		return "ID_EVENT:" + cueId + ":" + DateTimeUtils.GetEpochTime(DateTime.Now.AddMilliseconds(-millisAgo));
 	}
 
-	/// <summary>Waits for the first campaign and basket syncs, so no thread of this run still writes when the app restarts.</summary>
+	/// <summary>Waits for the first campaign and basket syncs and for quiet, so nothing of this run still writes when the app restarts.</summary>
 	static void Settled()
 	{
 		Synced();
 		App.Until(() => ControllerRepository.GetBasketControllerInstance().LastSynchTime != default(DateTime), "the first basket sync");
+		Quiet();
 	}
 
 	static void BootActivated()
@@ -103,6 +123,7 @@ public class TriggersTests
 			App.Boot();
 			Synced();
 			App.Until(() => new long[] { 7201, 7202, 7203, 7204, 7205 }.All(c => Item(c) != null), "the migrated campaign");
+			Migrated();
 		}
 		finally { unsetenv("UNLOCKED_ASSETS"); }
 		BasketItem coupon = Item(7201);
@@ -129,6 +150,7 @@ public class TriggersTests
 			App.Boot();
 			Synced();
 			App.Until(() => App.Logged("Basket Unlocked Item for Game Campaign Called for campaign with Id [7004]"), "the migrated game award");
+			Migrated();
 		}
 		finally { unsetenv("UNLOCKED_ASSETS"); }
 		UnityHost.RunUntil(() => Item(7208) != null, 2);
