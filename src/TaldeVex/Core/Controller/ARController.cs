@@ -58,10 +58,10 @@ namespace TaldeVex.Core.Controller
 					// Each file is stored under its bare file name.
 					Asset xmlAsset = DownloadAssetFromServer (trigger.Meta1);
 					if (xmlAsset != null && xmlAsset.Data != null) {
-						if (trigger.Meta1.Contains (XML_EXTENSION_TEXT)) {
+						if (trigger.Meta1.ToLower ().Contains (XML_EXTENSION_TEXT)) {
 							//this is XML
 							storageController.WriteRawData(GetFileName(trigger.Meta1,XML_EXTENSION_TEXT),xmlAsset.Data);
-						} else if (trigger.Meta1.Contains (DAT_EXTENSION_TEXT)) {
+						} else if (trigger.Meta1.ToLower ().Contains (DAT_EXTENSION_TEXT)) {
 							//This is dat
 							storageController.WriteRawData(GetFileName(trigger.Meta1,DAT_EXTENSION_TEXT),xmlAsset.Data);
 						}
@@ -69,10 +69,10 @@ namespace TaldeVex.Core.Controller
 					xmlAsset = null;
 					xmlAsset = DownloadAssetFromServer (trigger.Meta2);
 					if (xmlAsset != null && xmlAsset.Data != null) {
-						if (trigger.Meta2.Contains (XML_EXTENSION_TEXT)) {
+						if (trigger.Meta2.ToLower ().Contains (XML_EXTENSION_TEXT)) {
 							//this is XML
 							storageController.WriteRawData(GetFileName(trigger.Meta2,XML_EXTENSION_TEXT),xmlAsset.Data);
-						} else if (trigger.Meta2.Contains (DAT_EXTENSION_TEXT)) {
+						} else if (trigger.Meta2.ToLower ().Contains (DAT_EXTENSION_TEXT)) {
 							//This is dat
 							storageController.WriteRawData(GetFileName(trigger.Meta2,DAT_EXTENSION_TEXT),xmlAsset.Data);
 						}
@@ -100,9 +100,8 @@ namespace TaldeVex.Core.Controller
 				return url;
 			string name = url.Replace ("http://", string.Empty);
 			name = name.Replace ("https://", string.Empty);
-			int index = name.LastIndexOf (searchString);
-			// A match at position 0 or no match returns the whole scheme-less string. The search
-			// is case-sensitive.
+			int index = name.ToLower ().LastIndexOf (searchString);
+			// A match at position 0 or no match returns the whole scheme-less string.
 			if (index > 0) {
 				int slashIndex = name.LastIndexOf ("/", index);
 				if (slashIndex > -1) 

@@ -742,10 +742,9 @@ namespace TaldeVex.Core.Controller {
                             joinedGames = new Dictionary<long, CampaignTrigger>();
                         }
                         coreController.JoinGame(campaign.GameId, (GameFormat.GetGameFormat(GameCategory.CinimeOndemand)));
-                        // Entries are only ever added here and never removed in this class.
-                        // Dictionary.Add throws ArgumentException for a GameId already present,
-                        // and by that point JoinGame has already been called.
-                        joinedGames.Add(campaign.GameId, trigger);
+                        // Entries are only ever set here and never removed in this class. A
+                        // repeat trigger for the same GameId replaces the earlier entry.
+                        joinedGames[campaign.GameId] = trigger;
                     }
                     else {
                         CoreLogger.LogError(this, "Game Campaign doesn't have a Game Id. Cannot start the game.");

@@ -73,7 +73,7 @@ namespace TaldeVex.Core.Tools
         [NonSerialized]private LoadItemFunction _LoadItemFunction;
         [NonSerialized]private RemoveItemFunction _RemoveItemFunction;
 
-        [NonSerialized]private int maxSize = 50;
+        private int maxSize = 50;
 
         private ConcurrentDictionary<CacheKey, ItemKey> keyStoreMap = new ConcurrentDictionary<CacheKey, ItemKey>();
 
@@ -100,6 +100,7 @@ namespace TaldeVex.Core.Tools
 			lock(_objectLock){
 				lruList = (SerializableList<CacheKey>)info.GetValue("lruList", typeof(SerializableList<CacheKey>));
 				keyStoreMap = (ConcurrentDictionary<CacheKey, ItemKey>)info.GetValue("keyStoreMap", typeof(ConcurrentDictionary<CacheKey, ItemKey>));
+				maxSize = (int)info.GetValue("maxSize", typeof(int));
 			}
 		}
 
@@ -227,6 +228,7 @@ namespace TaldeVex.Core.Tools
 			lock(_objectLock){
 				info.AddValue("lruList", lruList, typeof(SerializableList<CacheKey>));
 				info.AddValue("keyStoreMap", keyStoreMap, typeof(ConcurrentDictionary<CacheKey, ItemKey>));
+				info.AddValue("maxSize", maxSize, typeof(int));
 			}
 		}
 		#endregion
