@@ -80,7 +80,7 @@ namespace Backend
 			}
 		}
 
-		/// <summary>Forgets every app, basket, account, answer, draw entry and game handed out; controls back to default.</summary>
+		/// <summary>Forgets every app, basket, account, answer, draw entry and game handed out; controls and campaigns back to default.</summary>
 		public static void Reset()
 		{
 			lock (state)
@@ -91,6 +91,7 @@ namespace Backend
 				drawEntries.Clear();
 				instances.Clear();
 				current = null;
+				if (data != null) data = DataSet.Load(data.Folder);
 			}
 			BillingAccepts = Blackout = FailCalls = NoGame = false;
 			BlackoutRetryPeriod = 2000;
@@ -104,6 +105,20 @@ namespace Backend
 			{
 				AppState app = App(applicationId);
 				if (app != null) app.Activated = true;
+			}
+		}
+
+		/// <summary>
+		/// Edits the data set's campaigns, elements as in campaigns.xml: one added is new to the app, one whose
+		/// version changed is sent again, one removed is answered DELETE. Reset puts the data set back.
+		/// </summary>
+		public static void EditCampaigns(Action<List<XElement>> edit)
+		{
+			lock (state)
+			{
+				List<XElement> campaigns = data.Campaigns.Select(c => new XElement(c.Source)).ToList();
+				edit(campaigns);
+				data.Campaigns = campaigns.Select(c => new CampaignData(c)).ToList();
 			}
 		}
 

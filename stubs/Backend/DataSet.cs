@@ -49,11 +49,12 @@ namespace Backend
 	{
 		public long Id;
 		public string Version;
-		public XElement Wire;
+		public XElement Wire, Source;
 		public List<ContentData> Contents;
 
 		public CampaignData(XElement c)
 		{
+			Source = c;
 			Id = (long)c.Element("campaignId");
 			Version = (string)c.Element("details").Element("version");
 			Contents = c.Descendants("content").Select(x => new ContentData(x, (string)c.Element("details").Element("endDate"))).ToList();

@@ -1,0 +1,175 @@
+// Campaigns from the start: ESC_BE_INIT_CAMPAIGN_COMMAND_SCRIPTS (CampaignCOM -> CoreController.InitCampaignsSynch) against
+// the backend stand-in; the delta, the age and gender rules, the stored campaigns and asset cache, AR data sets.
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Backend;
+using TaldeVex.Backend.Com;
+using TaldeVex.Core.Controller;
+using TaldeVex.Domain.Model;
+using UnityEngine;
+using Xunit;
+
+[Collection("App")]
+public class CampaignsTests : IDisposable
+{
+	/// <summary>
+	/// Lets the threads of the last boot run out (the log quiet for a second, at most 15 s) before the next boot puts the
+	/// statics back: a thread still running then calls the emptied repository, and its exception ends the test host.
+	/// </summary>
+	static void Settle()
+	{
+		int seen = -1;
+		DateTime quiet = DateTime.Now, end = DateTime.Now.AddSeconds(15);
+		while (DateTime.Now < end && DateTime.Now - quiet < TimeSpan.FromSeconds(1))
+		{
+			int lines = App.Log().Length;
+			if (lines != seen) { seen = lines; quiet = DateTime.Now; }
+			System.Threading.Thread.Sleep(100);
+		}
+	}
+
+	public CampaignsTests() { Settle(); }
+
+	public void Dispose() { Settle(); }
+
+	static CampaignsController Campaigns { get { return ControllerRepository.GetCampaignsControllerInstance(); } }
+
+	static long[] Featured()
+	{
+		return Global.campaignCommand == null || Global.campaignCommand.GetFeaturedCampaigns() == null ? new long[0]
+			: Global.campaignCommand.GetFeaturedCampaigns().Select(c => c.CampaignId).ToArray();
+	}
+
+	static string Stored(string key) { return Path.Combine(App.DataPath, "CTDataStorage", key); }
+
+	static long Id(XElement campaign) { return (long)campaign.Element("campaignId"); }
+
+	/// <summary>Waits for the first sync to end: triggers registered, AR data set stored, the game campaign's game asked for.</summary>
+	static void Synced()
+	{
+		App.Until(() => Featured().Contains(7001L) && File.Exists(Stored("StandInDataSet.dat")) && App.Requested("gameType=ONDEMAND"), "the campaign sync");
+	}
+
+	/// <summary>The date of birth screen's call: a male player of that age, activated.</summary>
+	static void Activate(int age)
+	{
+		DateTime dob = DateTime.Now.AddYears(-age).AddDays(-1);
+		Assert.True(COMRepository.GetPlayerComInstance().UpdatePersonalData(new PlayerCom.UpdatePersonalDataArgs(dob, Player.GenderChoice.MALE, true)));
+		App.Until(() => App.Requested("dob=" + dob.ToString("yyyy-MM-dd")), "the personal details sent");
+	}
+
+	[Fact]
+	public void SyncFromTheStartSendsTheDefaultPromoThenTheServersCampaignsToCampaignCOM()
+	{
+		App.Boot();
+		Synced();
+
+		Assert.True(App.Log().Count(l => l.Contains(">>>: CampaignDefault")) >= 2, "CampaignCOM ran its default script for the promo and for the sync");
+		Campaign promo = CampaignsController.defaultPromoCampaigns.Single();
+		Assert.Equal(9001, promo.CampaignId);
+		Assert.NotNull(promo.HeaderImage.Data);
+		Campaign featured = Global.campaignCommand.GetFeaturedCampaigns().Single();
+		App.Until(() => featured.Logo.Data != null, "the featured campaign's logo");
+		Assert.Equal(BackendServer.BaseUrl + "/document/images/campaign-7001-logo.png", featured.Logo.Name);
+		Assert.All(new long[] { 7002, 7003, 7004 }, id => Assert.NotNull(Campaigns.GetCampaignById(id)));
+		Assert.True(File.Exists(Stored("CampaignsController.Campaigns")));
+		Assert.Contains("StandInDataSet.xml", ControllerRepository.GetARControllerInstance().VuforiaDataSets);
+
+		AssetItem[] carousel = ControllerRepository.GetCoreControllerInstance().GetMainMenuCarousel(null).GetCarouselItemsArray();
+		Assert.Equal(new[] { "Play the practice quiz", "Win prizes in live games" }, carousel.Select(i => i.Description));
+		Assert.All(carousel, i => Assert.NotNull(i.Asset.Data));
+	}
+
+	[Fact]
+	public void AfterARestartTheStoredCampaignsGetTheDeltaAndTheStoredAssetCacheKeepsItsSize()
+	{
+		string config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt"), text = File.ReadAllText(config);
+		try
+		{
+			App.Boot(beforeLoad: () => File.WriteAllText(config, text.Replace("AssetCacheController.Cache.Size=50", "AssetCacheController.Cache.Size=2")));
+			Synced();
+			BackendServer.EditCampaigns(list =>
+			{
+				list.RemoveAll(c => Id(c) == 7004);
+				XElement changed = list.Single(c => Id(c) == 7001).Element("details");
+				changed.Element("version").Value = "4";
+				changed.Element("title").Value = "Changed";
+				XElement added = new XElement(list.Single(c => Id(c) == 7003));
+				added.Element("campaignId").Value = "7005";
+				added.Descendants("contentId").Single().Value = "7209";
+				list.Add(added);
+			});
+			App.Boot(restart: true);
+			// The cached video is looked for last, once every other asset of the delta is in.
+			App.Until(() => Campaigns.GetCampaignById(7001).Title == "Changed"
+				&& Campaigns.GetCampaignById(7001).Contents.Values.Single(c => c.Id == 7204).ContentData.Name.StartsWith(App.DataPath), "the delta");
+
+			Assert.True(App.Requested("campaignId=7004&version=1"), "the app sends the versions it read back");
+			Assert.Null(Campaigns.GetCampaignById(7004));
+			Assert.Equal(7209, Campaigns.GetCampaignById(7005).Contents.Values.Single().Id);
+			Assert.True(Directory.GetFiles(Stored("")).Count(f => Guid.TryParse(Path.GetFileName(f), out Guid _)) <= 2, "cached assets within the stored cache's size");
+		}
+		finally
+		{
+			File.WriteAllText(config, text);
+		}
+	}
+
+	[Theory]
+	[InlineData(30, true)]
+	[InlineData(15, false)]
+	public void ContentsLimitedByAgeOrGenderReachOnlyThePlayersTheyAreFor(int age, bool adult)
+	{
+		App.Boot(beforeLoad: () => BackendServer.EditCampaigns(list => list.Add(XElement.Parse(
+			"<campaign><campaignId>7005</campaignId><details><version>1</version><title>Adults</title><haspromo>true</haspromo>"
+			+ "<startDate>2000-01-01T00:00:00+00:00</startDate><endDate>2099-12-31T23:59:59+00:00</endDate></details>"
+			+ "<triggers><trigger><triggerId>7106</triggerId><details><triggerType>ONDOWNLOAD</triggerType></details></trigger></triggers><contents>"
+			+ "<content><contentId>7209</contentId><details><title>Adults only</title><ageLimit>18+</ageLimit></details></content>"
+			+ "<content><contentId>7210</contentId><details><title>Women only</title><genderGroup>Female</genderGroup></details></content>"
+			+ "</contents></campaign>"))));
+		Synced();
+		Assert.DoesNotContain(7005L, Featured());
+
+		var before = Global.campaignCommand;
+		Activate(age);
+		App.Until(() => Global.campaignCommand != before, "the campaigns filtered by the player's age");
+		Assert.Equal(adult, Featured().Contains(7005L));
+		if (adult)
+		{
+			App.Until(() => Global.basketCommand != null && Global.basketCommand.NewBasketItems != null
+				&& Global.basketCommand.NewBasketItems.Any(i => i.ContentId == 7209), "the adult campaign's unlock");
+			Assert.DoesNotContain(7210L, ControllerRepository.GetBasketControllerInstance().GetOrderedBasketItemsList().Select(i => i.ContentId));
+		}
+	}
+
+	[Fact]
+	public void ArDataSetFilesAreStoredWhateverTheCaseOfTheirExtension()
+	{
+		App.Boot(beforeLoad: () => BackendServer.EditCampaigns(list =>
+		{
+			foreach (XElement meta in list.Descendants().Where(e => e.Name == "meta1" || e.Name == "meta2"))
+			{
+				meta.Value = meta.Value.Replace(".xml", ".XML").Replace(".dat", ".DAT");
+			}
+		}));
+		App.Until(() => File.Exists(Stored("StandInDataSet.XML")) && File.Exists(Stored("StandInDataSet.DAT")), "the AR data set files");
+		Assert.Contains("StandInDataSet.XML", ControllerRepository.GetARControllerInstance().VuforiaDataSets);
+	}
+
+	[Fact]
+	public void AGameCampaignsCueHeardAgainStillLeadsToItsCampaign()
+	{
+		// The campaign's game is not on the server: each join ends at once and leaves no game running.
+		App.Boot(beforeLoad: () => BackendServer.EditCampaigns(list => list.Single(c => Id(c) == 7004).Element("details").Element("gameId").Value = "6999"));
+		Synced();
+		Activate(30);
+		for (int heard = 1; heard <= 2; heard++)
+		{
+			UnityHost.SendMessage("IntrasonicsListener", "onIntrasonicsDecoderEvent", "ID_EVENT:4712:" + DateTimeOffset.Now.ToUnixTimeMilliseconds());
+			App.Until(() => App.Log().Count(l => l.Contains("Could not download game")) >= heard, "the game looked up on cue " + heard);
+		}
+		Assert.Equal(7004, Campaigns.GetCampaignForGameId(6999).CampaignId);
+	}
+}
