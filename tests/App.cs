@@ -43,7 +43,10 @@ public static class App
 		{
 			// The last app's worker threads must be done before its state is put back: they would
 			// otherwise reach the next app's repository half made.
+			// Its scheduled tasks, calls in flight and the game controller's finalizer look controllers up too.
 			ControllerRepository.GetScheduleControllerInstance().AbortAllTasks();
+			GC.SuppressFinalize(ControllerRepository.GetGameControllerInstance());
+			UnityHost.RunUntil(() => Log().Count(l => l.Contains("SERVER_REQUEST|")) <= Log().Count(l => l.Contains("SERVER_RESPONSE|")), 10);
 			UnityHost.RunUntil(() => { lock (log) return (DateTime.Now - lastLog).TotalMilliseconds > 600; }, 10);
 			UnityHost.Reset();
 			lock (EasyAnalytics.Sent) EasyAnalytics.Sent.Clear();

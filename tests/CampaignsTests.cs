@@ -12,28 +12,8 @@ using UnityEngine;
 using Xunit;
 
 [Collection("App")]
-public class CampaignsTests : IDisposable
+public class CampaignsTests
 {
-	/// <summary>
-	/// Lets the threads of the last boot run out (the log quiet for a second, at most 15 s) before the next boot puts the
-	/// statics back: a thread still running then calls the emptied repository, and its exception ends the test host.
-	/// </summary>
-	static void Settle()
-	{
-		int seen = -1;
-		DateTime quiet = DateTime.Now, end = DateTime.Now.AddSeconds(15);
-		while (DateTime.Now < end && DateTime.Now - quiet < TimeSpan.FromSeconds(1))
-		{
-			int lines = App.Log().Length;
-			if (lines != seen) { seen = lines; quiet = DateTime.Now; }
-			System.Threading.Thread.Sleep(100);
-		}
-	}
-
-	public CampaignsTests() { Settle(); }
-
-	public void Dispose() { Settle(); }
-
 	static CampaignsController Campaigns { get { return ControllerRepository.GetCampaignsControllerInstance(); } }
 
 	static long[] Featured()

@@ -10,20 +10,8 @@ using Xunit;
 
 /// <summary>Triggers (sound cue, AR, timed and on-download, migration) unlocking campaign contents from the start.</summary>
 [Collection("App")]
-public class TriggersTests : IDisposable
+public class TriggersTests
 {
-	public void Dispose() { Quiet(); }
-
-	/// <summary>Harness aid until App.Boot does it: this run's scheduled tasks, backend calls in flight and the game
-	/// controller's finalizer (all look the controllers up) must not outlast the run into the next boot's reset.</summary>
-	static void Quiet()
-	{
-		ControllerRepository.GetScheduleControllerInstance().AbortAllTasks();
-		UnityHost.RunUntil(() => App.Log().Count(l => l.Contains("SERVER_REQUEST|")) <= App.Log().Count(l => l.Contains("SERVER_RESPONSE|")), 10);
-		UnityHost.Frames(20);
-		GC.SuppressFinalize(ControllerRepository.GetGameControllerInstance());
-	}
-
 	// The native stand-in reads UNLOCKED_ASSETS with getenv; Environment.SetEnvironmentVariable does not reach it.
 	[DllImport("libc")] static extern int setenv(string name, string value, int overwrite);
 	[DllImport("libc")] static extern int unsetenv(string name);
@@ -50,12 +38,11 @@ public class TriggersTests : IDisposable
 		return "ID_EVENT:" + cueId + ":" + DateTimeUtils.GetEpochTime(DateTime.Now.AddMilliseconds(-millisAgo));
 	}
 
-	/// <summary>Waits for the first campaign and basket syncs and for quiet, so nothing of this run still writes when the app restarts.</summary>
+	/// <summary>Waits for the first campaign and basket syncs.</summary>
 	static void Settled()
 	{
 		Synced();
 		App.Until(() => ControllerRepository.GetBasketControllerInstance().LastSynchTime != default(DateTime), "the first basket sync");
-		Quiet();
 	}
 
 	static void BootActivated()
