@@ -652,9 +652,8 @@ public static class LocalScript
 							{
 								foreach(var item in itemsCache)
 								{
-									// Items with null content are skipped without advancing x.
-									// Later items then shift up one panel, and the trailing panels
-									// stay unset.
+									// Items with null content leave their panel unset, so panel x
+									// stays the item at index x that BasketButtonPressed opens.
 									var content = (Content)Global.basketCommand.GetContent(item);
 
 									if(content != null)
@@ -683,8 +682,8 @@ public static class LocalScript
 										}
 
 										Global.basketManager.basketPanel.fm.fields[x].GetComponent<BasketPanel>().SetPanel(texture,content.Title, content.Description,expiryTimeText,blockingTimeText,Global.basketCommand.IsRead(item),x);
-										x++;
 									}
+									x++;
 								}
 							}
 						}

@@ -31,6 +31,8 @@ namespace Backend
 		public static volatile string ClientUpdate;
 		/// <summary>No scheduled game: client status says none, getNextGame answers NEXT_GAME_NOT_AVAILABLE.</summary>
 		public static volatile bool NoGame;
+		/// <summary>A coupon not yet delivered is refused with COUPONS_EXHAUSTED.</summary>
+		public static volatile bool CouponsExhausted;
 		/// <summary>Gets each handled request line ("GET /path?query -> code"), when set.</summary>
 		public static Action<string> Log;
 
@@ -92,7 +94,7 @@ namespace Backend
 				instances.Clear();
 				current = null;
 			}
-			BillingAccepts = Blackout = FailCalls = NoGame = false;
+			BillingAccepts = Blackout = FailCalls = NoGame = CouponsExhausted = false;
 			BlackoutRetryPeriod = 2000;
 			ClientUpdate = null;
 		}

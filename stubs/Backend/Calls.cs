@@ -226,7 +226,8 @@ namespace Backend
 		/// <summary>
 		/// basket/redeemcoupon/{appId}/{campaignId}/{contentId}/{serverId}[/{key}]: without a key the coupon is
 		/// delivered (its code given, once); with the right key it is redeemed. Refusals: CAMPAIGN_NOT_FOUND,
-		/// CONTENT_NOT_FOUND, BASKET_ITEM_NOT_FOUND (also for a non-coupon), INVALID_PASSCODE, COUPON_REDEEMED.
+		/// CONTENT_NOT_FOUND, BASKET_ITEM_NOT_FOUND (also for a non-coupon), INVALID_PASSCODE, COUPON_REDEEMED,
+		/// COUPONS_EXHAUSTED (CouponsExhausted set, the code not yet given).
 		/// </summary>
 		static XElement Redeem(Call c, AppState app)
 		{
@@ -241,6 +242,7 @@ namespace Backend
 			string key = s.Length == 7 ? s[6] : null;
 			if (e.CouponStatus == "REDEEMED") return Response("COUPON_REDEEMED", BasketItem("basketItem", app, e));
 			if (key != null && key != content.RedeemKey) return Response("INVALID_PASSCODE");
+			if (CouponsExhausted && e.CouponCode == null) return Response("COUPONS_EXHAUSTED");
 			e.CouponCode = content.CouponCode;
 			e.CouponStatus = key == null ? "DELIVERED" : "REDEEMED";
 			return Response("SUCCESS", BasketItem("basketItem", app, e));

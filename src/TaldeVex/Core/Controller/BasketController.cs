@@ -57,6 +57,9 @@ namespace  TaldeVex.Core.Controller {
 			scheduleController = ControllerRepository.GetScheduleControllerInstance();
 			assetCacheController = ControllerRepository.GetAssetCacheControllerInstance();
 			coreController = ControllerRepository.GetCoreControllerInstance ();
+			// Campaign unlocks can reach the basket before InitBasketSynch, so the listener is
+			// known from here on.
+			commandListener = coreController.CommandListener;
 			basketSynchInterval = configController.GetConfigValueInt(CONFIG_KEY_BASKET_RESYNCH_INTERVAL);
 			
 			// try to load basket from store

@@ -164,6 +164,11 @@ namespace TaldeVex.Core.Controller
             get { return siteGroupKey; }
         }
 
+        public ICommandListener CommandListener
+        {
+            get { return commandListener; }
+        }
+
         public bool GetPlayerActivated()
         {
             return ControllerRepository.GetPlayerControllerInstance().GetPlayerActivated();

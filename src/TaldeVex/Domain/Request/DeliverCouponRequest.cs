@@ -59,8 +59,9 @@ namespace TaldeVex.Domain.Request
 		}
 
 		/// <summary>
-		/// Here NOT_REDEEMED stops the request with ALREADY_DELIVERED, and ERROR gives
-		/// LOGIC_FAILURE. The bare catch turns any exception into LOGIC_FAILURE without logging it.
+		/// Here DELIVERED (delivered, not redeemed) stops the request with ALREADY_DELIVERED, and
+		/// ERROR gives LOGIC_FAILURE. The bare catch turns any exception into LOGIC_FAILURE without
+		/// logging it.
 		/// </summary>
 		private bool PreExecutionChecks()
 		{
