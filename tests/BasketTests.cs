@@ -17,6 +17,7 @@ public class BasketTests : IDisposable
 {
 	public void Dispose()
 	{
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Settle();
 	}
 
@@ -71,17 +72,21 @@ public class BasketTests : IDisposable
 	}
 
 	[Fact]
-	public void UnlockedItemsAreSentAndReadBackAfterARestart()
+	public void StoredItemsAreReadBackAfterARestartAndSentWhenTheNetworkComesBack()
 	{
 		App.Boot();
 		App.Until(() => Item(7206) != null && Item(7207) != null, "the timed and welcome items");
-		Assert.Equal(0, Item(7206).ServerId);
-
 		Settle();
-		App.Boot(restart: true);
-		App.Until(() => App.Ran("BasketDefault") && Synced(7206) && Synced(7207), "the stored items synced");
+		App.Boot(restart: true, beforeLoad: () => Application.internetReachability = NetworkReachability.NotReachable);
+		App.Until(() => App.Ran("BasketDefault") && Item(7206) != null && Item(7207) != null, "the stored items");
+		Settle();
+		Assert.False(App.Requested("clientItems="));
+
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		App.Until(() => Synced(7206) && Synced(7207), "the stored items synced");
 		Assert.Equal("Stand-in Timed Item", Basket.GetContent(Item(7206)).Title);
 		Assert.Equal(BasketItemStatus.ACTIVE, Basket.GetStatus(Item(7207)));
+		Assert.Equal(2099, Basket.GetExpiryDate(Item(7207)).Year);
 		Assert.Equal(SynchStatus.SYNCHED, Controller.GetSyncStatus(Item(7207)));
 	}
 
