@@ -60,6 +60,7 @@ public static class App
 			DataPath = Path.Combine(Path.GetTempPath(), "app-tests", Guid.NewGuid().ToString("N"));
 		}
 		Application.persistentDataPath = DataPath;
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		lock (log) log.Clear();
 		if (beforeLoad != null) beforeLoad();
 		StartScene.Load();

@@ -13,14 +13,8 @@ using Xunit;
 using ZXing;
 
 [Collection("App")]
-public class BasketTests : IDisposable
+public class BasketTests
 {
-	public void Dispose()
-	{
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Settle();
-	}
-
 	/// <summary>Lets the boot's worker threads finish (the core's log quiet for half a second, at most 10 s), so none
 	/// of them runs on into the next boot once App.Boot has put the statics back.</summary>
 	static void Settle()
