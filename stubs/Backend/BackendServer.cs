@@ -31,6 +31,10 @@ namespace Backend
 		public static volatile string ClientUpdate;
 		/// <summary>No scheduled game: client status says none, getNextGame answers NEXT_GAME_NOT_AVAILABLE.</summary>
 		public static volatile bool NoGame;
+		/// <summary>getQuestion answers OUTSIDE_TIME_WINDOW.</summary>
+		public static volatile bool OutsideTimeWindow;
+		/// <summary>When 0 or more: the scheduled game starts this many seconds after it is asked for (else the data's startInSeconds).</summary>
+		public static volatile int ScheduledStartInSeconds = -1;
 		/// <summary>Gets each handled request line ("GET /path?query -> code"), when set.</summary>
 		public static Action<string> Log;
 
@@ -92,8 +96,9 @@ namespace Backend
 				instances.Clear();
 				current = null;
 			}
-			BillingAccepts = Blackout = FailCalls = NoGame = false;
+			BillingAccepts = Blackout = FailCalls = NoGame = OutsideTimeWindow = false;
 			BlackoutRetryPeriod = 2000;
+			ScheduledStartInSeconds = -1;
 			ClientUpdate = null;
 		}
 

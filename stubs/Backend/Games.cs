@@ -31,7 +31,7 @@ namespace Backend
 			DateTimeOffset now = Now();
 			GameData gd = data.Games.FirstOrDefault(x => x.Scheduled);
 			if (gd == null || current != null && now < current.JoinEnd) return current;
-			DateTimeOffset start = now.AddSeconds(gd.StartInSeconds);
+			DateTimeOffset start = now.AddSeconds(ScheduledStartInSeconds >= 0 ? ScheduledStartInSeconds : gd.StartInSeconds);
 			long length = ((long?)gd.Config.Attribute("joinGameDuration") ?? 0) + gd.Questions.Count * gd.QuestionLength + 5000;
 			current = new GameInstance
 			{
@@ -151,6 +151,7 @@ namespace Backend
 			bool onDemand = c.Segments[0] == "ondemandgame";
 			GameInstance g = GameById(ParseLong(onDemand ? c.Segments[4] : c.Get("gameId"), -1));
 			QuestionData q = FindQuestion(g, onDemand ? c.Segments[3] : c.Get("questionNumber"));
+			if (q != null && OutsideTimeWindow) return Response("OUTSIDE_TIME_WINDOW");
 			return q == null ? Response("SYSTEM_ERROR") : Response("SUCCESS", QuestionXml(g, q, true));
 		}
 

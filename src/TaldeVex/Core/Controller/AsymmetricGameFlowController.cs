@@ -31,6 +31,7 @@ namespace TaldeVex.Core.Controller
 		public override void Initialize ()
 		{
 			CoreLogger.LogInfo(this,"Initializing Asymmetric Game Flow Controller");
+			base.Initialize();
 			playerController = ControllerRepository.GetPlayerControllerInstance();
 			dataController = ControllerRepository.GetDataControllerInstance();
 			gameController = ControllerRepository.GetGameControllerInstance();
@@ -180,7 +181,11 @@ namespace TaldeVex.Core.Controller
 					Question pulledCurrentQuestion = null;
 					// If the server check fails, correct stays false, and the answer is treated as
 					// wrong below.
-					success = dataController.TryCheckSuccess(playerController.GetApplicationId(),playerAnswer,out pulledPlayerAnswer,out pulledCurrentQuestion,gameInstance.ServerAddress,question.Safe);
+					try {
+						success = dataController.TryCheckSuccess(playerController.GetApplicationId(),playerAnswer,out pulledPlayerAnswer,out pulledCurrentQuestion,gameInstance.ServerAddress,question.Safe);
+					} catch (ApplicationException e) {
+						CoreLogger.LogWarning(this,"Check success failed. Exception: " + e);
+					}
 					if (success) {
 						if (playerAnswer != null) {
 							// Success is read from the answer object passed in. A null Success

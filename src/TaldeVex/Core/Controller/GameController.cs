@@ -623,7 +623,7 @@ namespace TaldeVex.Core.Controller {
         	
         	foreach (Question question in questions) {
         		// Questions with no prize URL at any quality are skipped.
-        		if (question.QuestionAssetLowUrl == null && question.QuestionAssetMidUrl == null && question.QuestionAssetHighUrl == null) {
+        		if (question.Prize == null || (question.Prize.PrizeAssetLowUrl == null && question.Prize.PrizeAssetMidUrl == null && question.Prize.PrizeAssetHighUrl == null)) {
         			continue;
         		}
         		Asset asset = ControllerRepository.GetQuestionControllerInstance().GetQuestionPrizeAsset(gameInstanceId, question.QuestionSequenceNumber);

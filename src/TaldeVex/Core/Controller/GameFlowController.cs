@@ -527,7 +527,7 @@ namespace TaldeVex.Core.Controller
                 GameController gameController = ControllerRepository.GetGameControllerInstance();
                 PlayerController playerController = ControllerRepository.GetPlayerControllerInstance();
                 // On-demand games must be joined when joining is required. Other games start only
-                // if GetGamePaid is true, and free games must also be registered.
+                // if GetGamePaid is true, or, for free games, if the player is registered.
                 if (gameInstance.GameType == GameType.ONDEMAND)
                 {
                     if (gameInstance.JoiningRequired && !gameInstance.GameJoined)
@@ -538,8 +538,8 @@ namespace TaldeVex.Core.Controller
                         return false;
 					}					
 				}
-                else if ((gameInstance.FreeGame && !gameController.RegisteredForFreeGame(gameInstance.GameInstanceId))
-                || !gameController.GetGamePaid(gameInstance.GameInstanceId))
+                else if (gameInstance.FreeGame ? !gameController.RegisteredForFreeGame(gameInstance.GameInstanceId)
+                : !gameController.GetGamePaid(gameInstance.GameInstanceId))
                 {
                     String errorMessage = "Game has not been paid. Cannot join game";
                     ControllerRepository.GetCoreControllerInstance().SendError(errorMessage, false);

@@ -89,7 +89,7 @@ namespace TaldeVex.Core.Controller
 				AnswerKey other = (AnswerKey) obj;
 				// Equal keys must give equal hashes. GetHashCode XORs the same two fields, with a
 				// null instance id hashing to 0.
-				return gameInstanceId == other.gameInstanceId && gameStartTime == other.gameStartTime;
+				return Equals(gameInstanceId, other.gameInstanceId) && gameStartTime == other.gameStartTime;
 			}
 
 			public override int GetHashCode() {
@@ -160,7 +160,12 @@ namespace TaldeVex.Core.Controller
 
 				CoreLogger.LogInfo (this, "Posting " + answers.Count + " answers as bulk post answer [gameInstanceId=" + gameInstanceId + "]");
 
-				bool success = dataController.TryPostBulkAnswers (GetApplicationId (), gameGroupId, gameConfigId, gameInstanceId, answers.ToArray ());
+				bool success = false;
+				try {
+					success = dataController.TryPostBulkAnswers (GetApplicationId (), gameGroupId, gameConfigId, gameInstanceId, answers.ToArray ());
+				} catch (ApplicationException e) {
+					CoreLogger.LogWarning (this, "Bulk answer post failed. Exception: " + e);
+				}
 				// On failure the answers stay in the cache unchanged and are retried on the next
 				// call. The player is persisted only after a successful post.
 				if (success) {

@@ -135,9 +135,10 @@ namespace TaldeVex.Core.Controller
 							if (timedTask.Running)
 								continue;
 
-							// A task is due when its time has passed and is not earlier than the
-							// previous pass. A time older than the previous pass is skipped.
-							if ((currentTime > timedTask.NextExecutionTime) && (timedTask.NextExecutionTime >= lastRun))
+							// A task is due when its time has passed. A repeated task's time must
+							// also not be earlier than the previous pass; a run-once task due
+							// earlier still runs.
+							if ((currentTime > timedTask.NextExecutionTime) && (timedTask.RunOnce || timedTask.NextExecutionTime >= lastRun))
 							{
 								if (timedTask.RunOnce)
 								{

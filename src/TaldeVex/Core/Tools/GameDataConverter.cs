@@ -254,7 +254,7 @@ namespace TaldeVex.Core.Tools
 				Endgame endgame									= new Endgame();
 				// Copies the XML fields onto the endgame by matching members rather than field by
 				// field.
-				ObjectCloner.CopyTo(endgame, xmlEndgame);
+				ObjectCloner.CopyTo(xmlEndgame, endgame);
 				return endgame;
 			}
 			return null;

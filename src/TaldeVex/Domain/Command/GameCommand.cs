@@ -49,7 +49,7 @@ namespace TaldeVex.Domain.Command
         }
         public bool RegisteredForFreeGame
         {
-            get { return gameController.GetGamePaid(gameInstanceId); }
+            get { return gameController.RegisteredForFreeGame(gameInstanceId); }
         }
         public bool FreeGame
         {
