@@ -65,7 +65,7 @@ public class GamesTests
 
 	static bool Checked(GameManager gm, BaseQuestionCommand q)
 	{
-		App.Until(() => q.CheckSuccess != null, "the check of question " + q.QuestionSequenceNumber);
+		App.Until(() => q.CheckSuccess != null, "the check of question " + q.QuestionSequenceNumber, 30);
 		gm.FinishedCurrentQuestion();
 		return q.CheckSuccess.Value;
 	}
