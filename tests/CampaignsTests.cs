@@ -77,8 +77,8 @@ public class CampaignsTests
 				changed.Element("version").Value = "4";
 				changed.Element("title").Value = "Changed";
 				XElement added = new XElement(list.Single(c => Id(c) == 7003));
-				added.Element("campaignId").Value = "7005";
-				added.Descendants("contentId").Single().Value = "7209";
+				added.Element("campaignId").Value = "7015";
+				added.Descendants("contentId").Single().Value = "7219";
 				list.Add(added);
 			});
 			App.Boot(restart: true);
@@ -88,7 +88,7 @@ public class CampaignsTests
 
 			Assert.True(App.Requested("campaignId=7004&version=1"), "the app sends the versions it read back");
 			Assert.Null(Campaigns.GetCampaignById(7004));
-			Assert.Equal(7209, Campaigns.GetCampaignById(7005).Contents.Values.Single().Id);
+			Assert.Equal(7219, Campaigns.GetCampaignById(7015).Contents.Values.Single().Id);
 			Assert.True(Directory.GetFiles(Stored("")).Count(f => Guid.TryParse(Path.GetFileName(f), out Guid _)) <= 2, "cached assets within the stored cache's size");
 		}
 		finally
@@ -103,23 +103,23 @@ public class CampaignsTests
 	public void ContentsLimitedByAgeOrGenderReachOnlyThePlayersTheyAreFor(int age, bool adult)
 	{
 		App.Boot(beforeLoad: () => BackendServer.EditCampaigns(list => list.Add(XElement.Parse(
-			"<campaign><campaignId>7005</campaignId><details><version>1</version><title>Adults</title><haspromo>true</haspromo>"
+			"<campaign><campaignId>7015</campaignId><details><version>1</version><title>Adults</title><haspromo>true</haspromo>"
 			+ "<startDate>2000-01-01T00:00:00+00:00</startDate><endDate>2099-12-31T23:59:59+00:00</endDate></details>"
-			+ "<triggers><trigger><triggerId>7106</triggerId><details><triggerType>ONDOWNLOAD</triggerType></details></trigger></triggers><contents>"
-			+ "<content><contentId>7209</contentId><details><title>Adults only</title><ageLimit>18+</ageLimit></details></content>"
+			+ "<triggers><trigger><triggerId>7116</triggerId><details><triggerType>ONDOWNLOAD</triggerType></details></trigger></triggers><contents>"
+			+ "<content><contentId>7219</contentId><details><title>Adults only</title><ageLimit>18+</ageLimit></details></content>"
 			+ "<content><contentId>7210</contentId><details><title>Women only</title><genderGroup>Female</genderGroup></details></content>"
 			+ "</contents></campaign>"))));
 		Synced();
-		Assert.DoesNotContain(7005L, Featured());
+		Assert.DoesNotContain(7015L, Featured());
 
 		var before = Global.campaignCommand;
 		Activate(age);
 		App.Until(() => Global.campaignCommand != before, "the campaigns filtered by the player's age");
-		Assert.Equal(adult, Featured().Contains(7005L));
+		Assert.Equal(adult, Featured().Contains(7015L));
 		if (adult)
 		{
 			App.Until(() => Global.basketCommand != null && Global.basketCommand.NewBasketItems != null
-				&& Global.basketCommand.NewBasketItems.Any(i => i.ContentId == 7209), "the adult campaign's unlock");
+				&& Global.basketCommand.NewBasketItems.Any(i => i.ContentId == 7219), "the adult campaign's unlock");
 			Assert.DoesNotContain(7210L, ControllerRepository.GetBasketControllerInstance().GetOrderedBasketItemsList().Select(i => i.ContentId));
 		}
 	}

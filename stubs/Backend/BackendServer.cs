@@ -35,6 +35,10 @@ namespace Backend
 		public static volatile bool NoGame;
 		/// <summary>A coupon not yet delivered is refused with COUPONS_EXHAUSTED.</summary>
 		public static volatile bool CouponsExhausted;
+		/// <summary>getQuestion answers OUTSIDE_TIME_WINDOW.</summary>
+		public static volatile bool OutsideTimeWindow;
+		/// <summary>When 0 or more: the scheduled game starts this many seconds after it is asked for (else the data's startInSeconds).</summary>
+		public static volatile int ScheduledStartInSeconds = -1;
 		/// <summary>Gets each handled request line ("GET /path?query -> code"), when set.</summary>
 		public static Action<string> Log;
 
@@ -97,8 +101,9 @@ namespace Backend
 				current = null;
 				if (data != null) data = DataSet.Load(data.Folder);
 			}
-			BillingAccepts = Blackout = FailCalls = NoGame = CouponsExhausted = false;
+			BillingAccepts = Blackout = FailCalls = NoGame = CouponsExhausted = OutsideTimeWindow = false;
 			BlackoutRetryPeriod = 2000;
+			ScheduledStartInSeconds = -1;
 			ClientUpdate = BillingRefusal = null;
 		}
 
