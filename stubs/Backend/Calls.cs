@@ -110,10 +110,11 @@ namespace Backend
 			return Response("SUCCESS", E("balance", app.Balance), E("registeredForFreeGame", app.RegisteredForFreeGame));
 		}
 
-		/// <summary>player/updatePersonalDetails?dob=yyyy-MM-dd&amp;gender=Male|Female: kept; the app counts as activated.</summary>
+		/// <summary>player/updatePersonalDetails?dob=yyyy-MM-dd&amp;gender=Male|Female: kept; a date of birth activates the app.
+		/// 0001-01-01 (the app's date before one is entered, sent on every start) counts as none.</summary>
 		static XElement PersonalDetails(Call c, AppState app)
 		{
-			string dob = c.Get("dob"), gender = c.Get("gender");
+			string dob = c.Get("dob") == "0001-01-01" ? null : c.Get("dob"), gender = c.Get("gender");
 			DateTime d;
 			if (dob != null && !DateTime.TryParseExact(dob, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d)
 				|| gender != null && gender != "Male" && gender != "Female")
@@ -122,7 +123,7 @@ namespace Backend
 			}
 			app.Dob = dob ?? app.Dob;
 			app.Gender = gender ?? app.Gender;
-			app.Activated = true;
+			app.Activated |= dob != null;
 			return Response("SUCCESS");
 		}
 

@@ -1165,6 +1165,10 @@ namespace TaldeVex.Core.Controller
             {
                 throw sTime;
             }
+            catch (BlackoutException bErr)
+            {
+                throw bErr;
+            }
             // We are here because we couldnot complete the download for some reason
             catch (ApplicationException)
             {
