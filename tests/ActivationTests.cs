@@ -17,26 +17,11 @@ public class ActivationTests
 {
 	static readonly string[] Sms = { "PlayerController.ActivationType=Sms", "PlayerController.ClientSyncAPI=ClientStatus" };
 
-	// Unity logs an exception thrown on a worker thread and goes on; .NET would end the process. BootStrap
-	// throws UpdateException to whichever thread asks for the player first (with the shipped config a scheduler task).
-	static ActivationTests()
-	{
-		try { System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; }); }
-		catch (InvalidOperationException) { }
-	}
-
 	/// <summary>
-	/// App.Boot with config lines ("Key=Value") replaced in the copied config for this boot only. The last start's
-	/// threads live on in this process (on a phone it ends): it is let settle and its scheduled tasks are stopped
-	/// first, so that none of them makes a controller for the new start before its core is there.
+	/// App.Boot with config lines ("Key=Value") replaced in the copied config for this boot only.
 	/// </summary>
 	static void Boot(bool restart = false, Action before = null, params string[] config)
 	{
-		if (App.DataPath != null)
-		{
-			Settle();
-			ControllerRepository.GetScheduleControllerInstance().AbortAllTasks();
-		}
 		string file = null, text = null;
 		try
 		{

@@ -20,6 +20,13 @@ namespace UnityEngine
 		static double lastFrame;
 		public static Thread MainThread = Thread.CurrentThread;
 
+		/// <summary>As in the player, an exception left on a worker thread is logged and ends that thread only.</summary>
+		static UnityHost()
+		{
+			try { System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; }); }
+			catch (InvalidOperationException) { }
+		}
+
 		internal static void Register(GameObject go) { lock (objects) objects.Add(go); }
 		public static GameObject[] AllObjects() { lock (objects) return objects.Where(o => !o.destroyed).ToArray(); }
 		public static GameObject Find(string name) { return AllObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy); }
