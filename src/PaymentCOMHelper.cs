@@ -108,7 +108,6 @@ public class PaymentCOMHelper : MonoBehaviour {
         }
         else if (paymentCommand != null)
         {
-            // A payment type with no case here leaves the state null.
             switch (paymentType)
             {
                 case PaymentType.Coupon:
@@ -125,6 +124,10 @@ public class PaymentCOMHelper : MonoBehaviour {
                 
                 case PaymentType.EWallet:
                     paymentResponseState = paymentCommand.PayByEWallet();
+                    break;
+
+                case PaymentType.InApp:
+                    paymentResponseState = paymentCommand.PayByInApp();
                     break;
             }
             PaymentComplete(paymentResponseState, paymentType);

@@ -135,6 +135,7 @@ public class PaymentTests : IDisposable
 	[InlineData(PaymentType.UleCard, "500", "Could not reach the server. Check your connection.")]
 	[InlineData(PaymentType.FreeGame, null, "Please contact support.")]
 	[InlineData(PaymentType.Sms, null, "This payment method is not supported.")]
+	[InlineData(PaymentType.InApp, null, "Please contact support.")]
 	public void PayAnswersReachTheirAlert(PaymentType type, string code, string text)
 	{
 		Boot();

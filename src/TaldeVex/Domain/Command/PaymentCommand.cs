@@ -55,6 +55,10 @@ namespace TaldeVex.Domain.Command
         {
             return paymentController.PayByCoupon(gameInstanceId);
         }
+        public PaymentResponseState PayByInApp()
+        {
+            return paymentController.PayByInApp(gameInstanceId);
+        }
         /// <summary>
         /// CurrencySymbol and its alignment come from the controller, not from the stored options.
         /// </summary>
