@@ -86,15 +86,17 @@ public class GamesTests
 		App.Until(() => Global.backendCOM.gameCommandPractice != null, "the practice game command");
 		GameCommand gc = Global.backendCOM.gameCommandPractice;
 		Assert.True(gc.PracticeGame && gc.FreeGame && gc.RegisteredForFreeGame);
-		Assert.Equal(3, gc.QuestionCount);
+		Assert.Equal(8, gc.QuestionCount);
 		// The endgame block of the practice XML reaches the stored game.
 		Assert.Equal(1000, ControllerRepository.GetGameControllerInstance().GetGameInstance(gc.GameInstanceId).Endgame.NextPullDelay);
 
-		int[] right = { 2, 3, 1 };
+		// The shipped game is the one the built-in GameFlowTest plays: eliminators at 4 and 7.
+		int[] right = { 2, 3, 3, 1, 6670, 1, 2, 1794 };
 		for (int i = 0; i < right.Length; i++)
 		{
-			var q = Question<MultichoiceQuestionCommand>(gm, i);
-			q.PostAnswer(right[i] == 1, right[i] == 2, right[i] == 3);
+			BaseQuestionCommand q;
+			if (right[i] > 3) { var e = Question<EliminatorQuestionCommand>(gm, i); e.PostAnswer(right[i], 10); q = e; }
+			else { var m = Question<MultichoiceQuestionCommand>(gm, i); m.PostAnswer(right[i] == 1, right[i] == 2, right[i] == 3); q = m; }
 			Assert.True(Checked(gm, q));
 		}
 		App.Until(() => gm.result != null && App.Logged("Joined Game List is Empty"), "the game result");

@@ -141,7 +141,7 @@ public class ServicesTests
 		ControllerRepository.GetCoreControllerInstance().InitTesting();
 		MessageCommand result = WaitForMessage("--- ");
 		Assert.True(App.Logged("TEST [TaldeVex.Core.Test.StorageControllerTest] PASSED"), result.Message);
-		Assert.True(result.Message == "--- ALL TESTS PASSED" || result.Message.StartsWith("--- TEST FAILED [TaldeVex.Core.Test.GameFlowTest]"), result.Message);
+		Assert.Equal("--- ALL TESTS PASSED", result.Message);
 		Assert.False(result.ForceExit);
 	}
 }
