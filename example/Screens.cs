@@ -22,7 +22,7 @@ public static class Screens
 		textItem.SetActive(false);
 		LocalGlobal.data.refTextItem = new GameObject[] { textItem, textItem, textItem, textItem };
 
-		Script hideAlert = Node(Script.eScriptCmd.ESC_HIDE_ALERT_SCREEN, "HideAlertScreen", null);
+		Script hideAlert = StartScene.Node(Script.eScriptCmd.ESC_HIDE_ALERT_SCREEN, "HideAlertScreen", null);
 		hideAlert.varFloat = new float[] { (float)AlertScreenManager.AnimationMode.FADE_SCREEN_SCALE_BACKGROUND_AND_CONTENT };
 		GameObject alert = Part("AlertScreen", null, true);
 		AlertScreenManager alerts = alert.AddComponent<AlertScreenManager>();
@@ -49,7 +49,7 @@ public static class Screens
 		PaymentOptionsManager options = pay.AddComponent<PaymentOptionsManager>();
 		for (int i = 0; i < options.entries.Length; i++)
 		{
-			Script payBy = Node(Script.eScriptCmd.ESC_PAY, "Pay" + (PaymentType)i, null);
+			Script payBy = StartScene.Node(Script.eScriptCmd.ESC_PAY, "Pay" + (PaymentType)i, null);
 			payBy.varFloat = new float[] { i };
 			options.entries[i] = NewButton("PaymentEntry" + i, pay.transform, payBy);
 		}
@@ -88,14 +88,14 @@ public static class Screens
 		triggers.couponInvalid = Log("CouponInvalid");
 		triggers.couponVerifyStart = Log("CouponVerifyStart");
 		// A one-button popup of the texts LocalGlobal.SetGenericPopupText stores.
-		Script generic = Node(Script.eScriptCmd.ESC_SHOW_POPUP, "GenericErrorPopup", null);
+		Script generic = StartScene.Node(Script.eScriptCmd.ESC_SHOW_POPUP, "GenericErrorPopup", null);
 		generic.varString = new string[] { AlertScreenManager.AlertType.SINGLE_BUTTON.ToString() };
 		generic.varGStrings = new GlobalData.eGStrings[] { GlobalData.eGStrings.EGSTRING_UNSET, GlobalData.eGStrings.EGSTRING_GENERIC_POPUP_TITLE,
 			GlobalData.eGStrings.EGSTRING_GENERIC_POPUP_BODY, GlobalData.eGStrings.EGSTRING_GENERIC_POPUP_BUTTON_1 };
 		generic.varObj = new GameObject[] { hideAlert.gameObject };
 		triggers.genericErrorPopup = generic;
 
-		Global.messageManager.errorExitScript = Node(Script.eScriptCmd.ESC_QUIT_APPLICATION, "ErrorExit", null);
+		Global.messageManager.errorExitScript = StartScene.Node(Script.eScriptCmd.ESC_QUIT_APPLICATION, "ErrorExit", null);
 	}
 
 	/// <summary>A blank part with a renderer; a screen's own ShowSystem uses local show so that it starts hidden.</summary>
@@ -134,7 +134,7 @@ public static class Screens
 		{
 			modes[m] = Show(name + (AlertScreenManager.AnimationMode)m, screen, show, m == 0 ? 0.5f : 0.25f);
 			if (!alert) continue;
-			Script flag = Node(Script.eScriptCmd.ESC_SET_GLOBAL_BOOL, name + "Active", modes[m].transform);
+			Script flag = StartScene.Node(Script.eScriptCmd.ESC_SET_GLOBAL_BOOL, name + "Active", modes[m].transform);
 			flag.varGBools = new GlobalData.eGBools[] { GlobalData.eGBools.EGBOOL_ALERT_SCREEN_ACTIVE };
 			flag.varBool = new bool[] { show };
 		}
@@ -144,7 +144,7 @@ public static class Screens
 	/// <summary>ESC_SHOW: fades the screen in or out over the time.</summary>
 	static Script Show(string name, GameObject screen, bool show, float time)
 	{
-		Script s = Node(Script.eScriptCmd.ESC_SHOW, name, null);
+		Script s = StartScene.Node(Script.eScriptCmd.ESC_SHOW, name, null);
 		s.varObj = new GameObject[] { screen };
 		s.varBool = new bool[] { show };
 		s.varFloat = new float[] { time };
@@ -153,7 +153,7 @@ public static class Screens
 
 	static Script TriggerButton(string name, bool proceed)
 	{
-		Script s = Node(Script.eScriptCmd.ESC_NULL, name, null);
+		Script s = StartScene.Node(Script.eScriptCmd.ESC_NULL, name, null);
 		s.lcmd = LocalScript.eLocalScriptCmd.ELSC_PROCESS_TRIGGER_BUTTON;
 		s.varBool = new bool[] { proceed };
 		return s;
@@ -162,19 +162,8 @@ public static class Screens
 	/// <summary>Stands for a screen this scene does not hold: logs its name when run.</summary>
 	static Script Log(string name)
 	{
-		Script s = Node(Script.eScriptCmd.ESC_DEBUG_LOG, name, null);
+		Script s = StartScene.Node(Script.eScriptCmd.ESC_DEBUG_LOG, name, null);
 		s.varString = new string[] { name };
-		return s;
-	}
-
-	/// <summary>A Script node whose var arrays are empty, as the inspector leaves them.</summary>
-	static Script Node(Script.eScriptCmd cmd, string name, Transform parent)
-	{
-		Script s = null;
-		Global.FillScript(ref s, cmd, LocalScript.eLocalScriptCmd.ELSC_NULL, name);
-		s.varObj = new GameObject[0]; s.varBool = new bool[0]; s.varFloat = new float[0]; s.varString = new string[0];
-		s.varGBools = new GlobalData.eGBools[0]; s.varGFloats = new GlobalData.eGFloats[0]; s.varGStrings = new GlobalData.eGStrings[0];
-		s.transform.parent = parent;
 		return s;
 	}
 }

@@ -41,13 +41,11 @@ public static class StartScene
 		Boot.Run();
 	}
 
-	/// <summary>A Script node whose var arrays are empty, as the inspector leaves them.</summary>
+	/// <summary>A Script node under the parent; its var arrays start empty, as the inspector leaves them.</summary>
 	public static Script Node(Script.eScriptCmd cmd, string name, Transform parent)
 	{
 		Script s = null;
 		Global.FillScript(ref s, cmd, LocalScript.eLocalScriptCmd.ELSC_NULL, name);
-		s.varObj = new GameObject[0]; s.varBool = new bool[0]; s.varFloat = new float[0]; s.varString = new string[0];
-		s.varGBools = new GlobalData.eGBools[0]; s.varGFloats = new GlobalData.eGFloats[0]; s.varGStrings = new GlobalData.eGStrings[0];
 		s.transform.parent = parent;
 		return s;
 	}

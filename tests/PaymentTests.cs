@@ -40,8 +40,7 @@ public class PaymentTests : IDisposable
 	{
 		Script s = null;
 		Global.FillScript(ref s, cmd, LocalScript.eLocalScriptCmd.ELSC_NULL, cmd.ToString());
-		s.varObj = new GameObject[0]; s.varBool = new bool[0]; s.varFloat = f; s.varString = new string[0];
-		s.varGBools = new GlobalData.eGBools[0]; s.varGFloats = new GlobalData.eGFloats[0]; s.varGStrings = new GlobalData.eGStrings[0];
+		s.varFloat = f;
 		return s;
 	}
 
