@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Backend;
 using TaldeVex.Backend.Com;
@@ -16,28 +15,6 @@ using Xunit;
 public class ActivationTests
 {
 	static readonly string[] Sms = { "PlayerController.ActivationType=Sms", "PlayerController.ClientSyncAPI=ClientStatus" };
-
-	/// <summary>
-	/// App.Boot with config lines ("Key=Value") replaced in the copied config for this boot only.
-	/// </summary>
-	static void Boot(bool restart = false, Action before = null, params string[] config)
-	{
-		string file = null, text = null;
-		try
-		{
-			App.Boot(restart, () =>
-			{
-				file = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt");
-				text = File.ReadAllText(file);
-				File.WriteAllText(file, config.Aggregate(text, (t, kv) => Regex.Replace(t, "(?m)^" + Regex.Escape(kv.Split('=')[0]) + "=.*$", kv)));
-				if (before != null) before();
-			});
-		}
-		finally
-		{
-			if (text != null) File.WriteAllText(file, text);
-		}
-	}
 
 	/// <summary>Runs frames until no worker thread of the app has logged for a second (15 seconds at most).</summary>
 	static void Settle()
@@ -59,7 +36,7 @@ public class ActivationTests
 	[Fact]
 	public void AgeBasedActivationIsStoredAndTheApplicationIdFetchedOnce()
 	{
-		Boot();
+		App.Boot();
 		App.Until(() => App.Ran("ActivationFail") && App.Requested("player/clientSync?"), "not activated, client sync");
 		Assert.False(App.Requested("getClientStatus"));
 
@@ -67,7 +44,7 @@ public class ActivationTests
 		Assert.True(COMRepository.GetPlayerComInstance().UpdatePersonalData(new PlayerCom.UpdatePersonalDataArgs(dob, Player.GenderChoice.FEMALE, true)));
 		App.Until(() => App.Requested("dob=" + dob.ToString("yyyy-MM-dd") + "&gender=Female"), "the personal details sent");
 
-		Boot(restart: true);
+		App.Boot(restart: true);
 		App.Until(() => App.Ran("ActivationSuccess") && Count("player/clientSync?") == 2, "activated on restart, client sync");
 		Assert.Equal(1, Count("gameclient/getApplicationId.html"));
 	}
@@ -75,7 +52,7 @@ public class ActivationTests
 	[Fact]
 	public void SmsActivationSendsTheServersShortCodeAndTakesTheServersFlag()
 	{
-		Boot(config: Sms);
+		App.Boot(config: Sms);
 		App.Until(() => App.Ran("ActivationFail"), "not activated");
 		PlayerController player = ControllerRepository.GetPlayerControllerInstance();
 		App.Until(() => player.GetServerOffset() != null, "time sync from the server's headers");
@@ -88,7 +65,7 @@ public class ActivationTests
 		App.Until(() => App.NativeCalls.Contains("sendSms 60007|" + body + "|"), "the activation SMS");
 
 		BackendServer.Activate(player.GetApplicationId());
-		Boot(restart: true, config: Sms);
+		App.Boot(restart: true, config: Sms);
 		App.Until(() => App.Ran("ActivationSuccess"), "activated by the server");
 	}
 
@@ -104,7 +81,7 @@ public class ActivationTests
 	[InlineData("FailCalls", "ActivationServerError")]
 	public void SmsActivationRunsTheScriptOfTheServersAnswer(string answer, string outcome)
 	{
-		Boot(before: () => BackendServer.NoGame = true, config: Sms);
+		App.Boot(beforeLoad: () => BackendServer.NoGame = true, config: Sms);
 		App.Until(() => App.Ran("ActivationNoGame"), "no game");
 		if (answer == null) return;
 
@@ -123,7 +100,7 @@ public class ActivationTests
 	[InlineData("FORCE_UPDATE", ClientUpdateState.FORCE_UPDATE)]
 	public void UpdateAnswerRaisesTheUpdateFlagAndUpdateOpensItsUrl(string answer, ClientUpdateState state)
 	{
-		Boot(before: () => BackendServer.ClientUpdate = answer);
+		App.Boot(beforeLoad: () => BackendServer.ClientUpdate = answer);
 		ActivationCOM activation = COMRepository.GetActivationCOMInstance();
 		App.Until(() => activation.GetUpdateMessage() != null, "the update flag");
 		UpdateMessage message = activation.GetUpdateMessage();
@@ -137,7 +114,7 @@ public class ActivationTests
 	[Fact]
 	public void UnderAgeDateIsRefusedByTheConfiguredMinimumAge()
 	{
-		Boot(config: "PlayerController.MinAgeLimit=16");
+		App.Boot(config: "PlayerController.MinAgeLimit=16");
 		App.Until(() => App.Ran("ActivationFail"), "not activated");
 		PlayerCom player = COMRepository.GetPlayerComInstance();
 		DateTime under = DateTime.Today.AddYears(-14), old = DateTime.Today.AddYears(-16).AddDays(-7);

@@ -29,8 +29,9 @@ public static class App
 	/// <summary>Native calls the phone stand-in has been asked so far, one a line.</summary>
 	public static string NativeCalls { get { return Marshal.PtrToStringAnsi(standInCalls()); } }
 
-	/// <summary>Boots a fresh install (new data folder), or restarts the app on the last one.</summary>
-	public static void Boot(bool restart = false, Action beforeLoad = null)
+	/// <summary>Boots a fresh install (new data folder), or restarts the app on the last one; config lines set
+	/// ("key=value") or removed ("key") hold for this boot only.</summary>
+	public static void Boot(bool restart = false, Action beforeLoad = null, params string[] config)
 	{
 		if (initial == null)
 		{
@@ -63,7 +64,16 @@ public static class App
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		lock (log) log.Clear();
 		if (beforeLoad != null) beforeLoad();
-		StartScene.Load();
+		string file = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt"), shipped = File.ReadAllText(file);
+		try
+		{
+			string text = shipped;
+			foreach (string line in config)
+				text = Regex.Replace(text, "(?m)^" + Regex.Escape(line.Split('=')[0]) + "=.*$", line.Contains('=') ? line : "");
+			File.WriteAllText(file, text);
+			StartScene.Load();
+		}
+		finally { File.WriteAllText(file, shipped); }
 	}
 
 	/// <summary>The shipped Resources, copied with the config's backend port set to the stand-in's.</summary>
@@ -79,26 +89,6 @@ public static class App
 		string config = Path.Combine(to, "Core", "config.txt");
 		File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:18080", "127.0.0.1:" + port));
 		Environment.SetEnvironmentVariable("UNITY_RESOURCES", to);
-	}
-
-	/// <summary>Boots a fresh install with config lines set ("key=value") or removed ("key"); the shipped config is put back after.</summary>
-	public static void BootWith(params string[] lines) { BootWith(null, lines); }
-	public static void BootWith(Action beforeLoad, params string[] lines)
-	{
-		string config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES") ?? "", "Core", "config.txt"), shipped = null;
-		try
-		{
-			Boot(beforeLoad: () =>
-			{
-				if (beforeLoad != null) beforeLoad();
-				config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt");
-				string text = shipped = File.ReadAllText(config);
-				foreach (string line in lines)
-					text = Regex.Replace(text, "(?m)^" + Regex.Escape(line.Split('=')[0]) + "=.*$", line.Contains('=') ? line : "");
-				File.WriteAllText(config, text);
-			});
-		}
-		finally { if (shipped != null) File.WriteAllText(config, shipped); }
 	}
 
 	static IEnumerable<FieldInfo> Statics()

@@ -65,36 +65,29 @@ public class CampaignsTests
 	[Fact]
 	public void AfterARestartTheStoredCampaignsGetTheDeltaAndTheStoredAssetCacheKeepsItsSize()
 	{
-		string config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt"), text = File.ReadAllText(config);
-		try
+		string cacheOfTwo = "AssetCacheController.Cache.Size=2";
+		App.Boot(config: cacheOfTwo);
+		Synced();
+		BackendServer.EditCampaigns(list =>
 		{
-			App.Boot(beforeLoad: () => File.WriteAllText(config, text.Replace("AssetCacheController.Cache.Size=50", "AssetCacheController.Cache.Size=2")));
-			Synced();
-			BackendServer.EditCampaigns(list =>
-			{
-				list.RemoveAll(c => Id(c) == 7004);
-				XElement changed = list.Single(c => Id(c) == 7001).Element("details");
-				changed.Element("version").Value = "4";
-				changed.Element("title").Value = "Changed";
-				XElement added = new XElement(list.Single(c => Id(c) == 7003));
-				added.Element("campaignId").Value = "7015";
-				added.Descendants("contentId").Single().Value = "7219";
-				list.Add(added);
-			});
-			App.Boot(restart: true);
-			// The cached video is looked for last, once every other asset of the delta is in.
-			App.Until(() => Campaigns.GetCampaignById(7001).Title == "Changed"
-				&& Campaigns.GetCampaignById(7001).Contents.Values.Single(c => c.Id == 7204).ContentData.Name.StartsWith(App.DataPath), "the delta");
+			list.RemoveAll(c => Id(c) == 7004);
+			XElement changed = list.Single(c => Id(c) == 7001).Element("details");
+			changed.Element("version").Value = "4";
+			changed.Element("title").Value = "Changed";
+			XElement added = new XElement(list.Single(c => Id(c) == 7003));
+			added.Element("campaignId").Value = "7015";
+			added.Descendants("contentId").Single().Value = "7219";
+			list.Add(added);
+		});
+		App.Boot(restart: true, config: cacheOfTwo);
+		// The cached video is looked for last, once every other asset of the delta is in.
+		App.Until(() => Campaigns.GetCampaignById(7001).Title == "Changed"
+			&& Campaigns.GetCampaignById(7001).Contents.Values.Single(c => c.Id == 7204).ContentData.Name.StartsWith(App.DataPath), "the delta");
 
-			Assert.True(App.Requested("campaignId=7004&version=1"), "the app sends the versions it read back");
-			Assert.Null(Campaigns.GetCampaignById(7004));
-			Assert.Equal(7219, Campaigns.GetCampaignById(7015).Contents.Values.Single().Id);
-			Assert.True(Directory.GetFiles(Stored("")).Count(f => Guid.TryParse(Path.GetFileName(f), out Guid _)) <= 2, "cached assets within the stored cache's size");
-		}
-		finally
-		{
-			File.WriteAllText(config, text);
-		}
+		Assert.True(App.Requested("campaignId=7004&version=1"), "the app sends the versions it read back");
+		Assert.Null(Campaigns.GetCampaignById(7004));
+		Assert.Equal(7219, Campaigns.GetCampaignById(7015).Contents.Values.Single().Id);
+		Assert.True(Directory.GetFiles(Stored("")).Count(f => Guid.TryParse(Path.GetFileName(f), out Guid _)) <= 2, "cached assets within the stored cache's size");
 	}
 
 	[Theory]

@@ -19,22 +19,8 @@ public class GamesTests
 	/// <summary>Boots the app (client-status mode for this boot when asked) and adds the game scene's GameManager.</summary>
 	static GameManager Boot(bool clientStatus = false)
 	{
-		string config = null, text = null;
-		try
-		{
-			App.Boot(beforeLoad: () =>
-			{
-				BackendServer.ScheduledStartInSeconds = 4;
-				if (!clientStatus) return;
-				config = Path.Combine(Environment.GetEnvironmentVariable("UNITY_RESOURCES"), "Core", "config.txt");
-				text = File.ReadAllText(config);
-				File.WriteAllText(config, text.Replace("ClientSyncAPI=ClientSync", "ClientSyncAPI=ClientStatus"));
-			});
-		}
-		finally
-		{
-			if (text != null) File.WriteAllText(config, text);
-		}
+		App.Boot(beforeLoad: () => BackendServer.ScheduledStartInSeconds = 4,
+			config: clientStatus ? new[] { "PlayerController.ClientSyncAPI=ClientStatus" } : new string[0]);
 		return new GameObject("GameManager").AddComponent<GameManager>();
 	}
 

@@ -27,11 +27,11 @@ public class PaymentTests : IDisposable
 	/// <summary>Boots on the shipped config with ClientStatus sync and these "key=value" lines, and waits for the game.</summary>
 	void Boot(RuntimePlatform platform = RuntimePlatform.IPhonePlayer, bool backgroundSms = false, params string[] config)
 	{
-		App.BootWith(() =>
+		App.Boot(beforeLoad: () =>
 		{
 			Application.platform = platform;
 			if (backgroundSms) typeof(SmsManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new BackgroundSms());
-		}, config.Append("PlayerController.ClientSyncAPI=ClientStatus").ToArray());
+		}, config: config.Append("PlayerController.ClientSyncAPI=ClientStatus").ToArray());
 		Global.triggerManager.ProcessTriggers(false);	// no trigger popup in the alert the payment answers go to
 		App.Until(() => ControllerRepository.GetGameControllerInstance().GetNextGameInstance() != null, "the scheduled game");
 	}

@@ -20,7 +20,7 @@ public class ServicesTests
 	/// <summary>Boots a fresh install with config lines set ("key=value") or removed ("key"), then puts the shipped config back.</summary>
 	static void BootWith(params string[] lines)
 	{
-		App.BootWith(lines);
+		App.Boot(config: lines);
 		App.Until(() => App.Ran("ActivationFail") && App.Ran("CampaignDefault") && App.Ran("BasketDefault"), "the boot scripts' outcomes");
 	}
 
