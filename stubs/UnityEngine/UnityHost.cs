@@ -162,15 +162,21 @@ namespace UnityEngine
 			}
 		}
 
+		static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
+
+		/// <summary>A message method by name and argument count, looked up once per type (every frame asks for Update).</summary>
 		internal static MethodInfo Find(Type type, string name, int args)
 		{
-			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			Tuple<Type, string, int> key = Tuple.Create(type, name, args);
+			lock (methods)
 			{
-				MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args);
-				if (m != null) return m;
+				MethodInfo found;
+				if (methods.TryGetValue(key, out found)) return found;
+				for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+					found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args);
+				return methods[key] = found;
 			}
-			return null;
 		}
 		/// <summary>Calls a message method by name; an exception is logged and the loop goes on.</summary>
 		internal static object Call(MonoBehaviour b, string name, object[] args)
