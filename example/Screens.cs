@@ -159,8 +159,8 @@ public static class Screens
 		return s;
 	}
 
-	/// <summary>Stands for a screen this scene does not hold: logs its name when run.</summary>
-	static Script Log(string name)
+	/// <summary>A DEBUG_LOG node that logs its name when run: a boot outcome, or a screen this scene does not hold.</summary>
+	public static Script Log(string name)
 	{
 		Script s = StartScene.Node(Script.eScriptCmd.ESC_DEBUG_LOG, name, null);
 		s.varString = new string[] { name };

@@ -57,8 +57,7 @@ public static class StartScene
 		s.varObj = new GameObject[outcomes.Length];
 		for (int i = 0; i < outcomes.Length; i++)
 		{
-			Script o = Node(Script.eScriptCmd.ESC_DEBUG_LOG, outcomes[i], null);
-			o.varString = new string[] { outcomes[i] };
+			Script o = Screens.Log(outcomes[i]);
 			Outcomes[outcomes[i]] = o;
 			s.varObj[i] = o.gameObject;
 		}
