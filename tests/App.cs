@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using Backend;
 using com.clickthrough.thanksapp.level1.analytics;
 using TaldeVex.Core.Controller;
+using TaldeVex.Core.Network;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +51,10 @@ public static class App
 			UnityHost.RunUntil(() => Log().Count(l => l.Contains("SERVER_REQUEST|")) <= Log().Count(l => l.Contains("SERVER_RESPONSE|")), 10);
 			UnityHost.RunUntil(() => { lock (log) return (DateTime.Now - lastLog).TotalMilliseconds > 600; }, 10);
 			UnityHost.Reset();
+			// Its network poll thread never ends: its listeners (tasks holding its controllers) must not hear the next app's changes.
+			NetworkEventHandler network = NetworkEventHandler.GetNetworkEventHandlerInstance();
+			foreach (INetworkEventListener l in ((List<INetworkEventListener>)typeof(NetworkEventHandler).GetField("registeredListeners",
+				BindingFlags.NonPublic | BindingFlags.Instance).GetValue(network)).ToArray()) network.RemoveNetworkEventListener(l);
 			lock (EasyAnalytics.Sent) EasyAnalytics.Sent.Clear();
 			EtceteraStandIn.Calls.Clear();
 			EtceteraStandIn.Notifications.Clear();

@@ -118,6 +118,17 @@ public class CampaignsTests
 	}
 
 	[Fact]
+	public void ADateOfBirthGivenWhileTheFirstSyncIsInFlightLeavesItsTriggersRegistered()
+	{
+		App.Boot(beforeLoad: () => BackendServer.CampaignsDelay = 1500);
+		App.Until(() => App.Log().Any(l => l.Contains("SERVER_REQUEST|") && l.Contains("getCampaignsUpdate")), "the first sync's request");
+		Activate(30);
+		Synced();
+		UnityHost.SendMessage("IntrasonicsListener", "onIntrasonicsDecoderEvent", "ID_EVENT:4711:" + DateTimeOffset.Now.ToUnixTimeMilliseconds());
+		App.Until(() => ControllerRepository.GetBasketControllerInstance().GetOrderedBasketItemsList().Any(i => i.ContentId == 7201), "the cue's items");
+	}
+
+	[Fact]
 	public void ArDataSetFilesAreStoredWhateverTheCaseOfTheirExtension()
 	{
 		App.Boot(beforeLoad: () => BackendServer.EditCampaigns(list =>

@@ -39,6 +39,8 @@ namespace Backend
 		public static volatile bool OutsideTimeWindow;
 		/// <summary>When 0 or more: the scheduled game starts this many seconds after it is asked for (else the data's startInSeconds).</summary>
 		public static volatile int ScheduledStartInSeconds = -1;
+		/// <summary>Each campaigns update is answered this many ms late (a slow network while the first sync runs).</summary>
+		public static volatile int CampaignsDelay;
 		/// <summary>Gets each handled request line ("GET /path?query -> code"), when set.</summary>
 		public static Action<string> Log;
 
@@ -104,6 +106,7 @@ namespace Backend
 			BillingAccepts = Blackout = FailCalls = NoGame = CouponsExhausted = OutsideTimeWindow = false;
 			BlackoutRetryPeriod = 2000;
 			ScheduledStartInSeconds = -1;
+			CampaignsDelay = 0;
 			ClientUpdate = BillingRefusal = null;
 		}
 
@@ -224,6 +227,7 @@ namespace Backend
 			if (sync) return Sync();
 			string root = c.Path == "game/getNextGame.html" ? "ctxml" : "response";
 			if (Blackout) return Xml(new XElement(root, Status("RETRY", E("retryPeriod", BlackoutRetryPeriod))));
+			if (handler == CampaignsUpdate) Thread.Sleep(CampaignsDelay);
 			lock (state)
 			{
 				AppState app = null;

@@ -40,7 +40,7 @@ namespace TaldeVex.Core.Controller {
 
         private int campaignResynchInterval = 3600000; //in milliseconds
         /// <summary>
-        /// _padLock serializes SynchCampaigns, and _padLock1 serializes trigger registration.
+        /// _padLock serializes SynchCampaigns and the filtering after activation, and _padLock1 serializes trigger registration.
         /// </summary>
         private object _padLock = new object();
         private object _padLock1 = new object();
@@ -253,50 +253,52 @@ namespace TaldeVex.Core.Controller {
         }
 
         public void HandleCampaignsFilteringAfterActivation(int? oldAge, int newAge) {
-            List<Campaign> restrictedCampaigns = null;
-            // This filters with the old age so restrictedCampaigns holds what was hidden before
-            // activation. Refiltering that subset with newAge at 233 yields the campaigns that
-            // only the new age lets through.
-            List<Campaign> availableCampaigns = FilterCampaigns(new List<Campaign>(campaigns.Values), oldAge, out restrictedCampaigns);
-            if (!isTriggersRegistered) {
-                isTriggersRegistered = true;
-                RegisterTriggersForCampaignsList(availableCampaigns);
-            }
-            if (isTriggersRegistered && !isMigrated && synced) {
-                isMigrated = true;
-                migrationController.Migrate();
-            }
-            // The registration at 224 may already have cleared NewPlayer, so this branch can run
-            // in the same call that first registered triggers.
-            if (!playerController.NewPlayer) {
-                CoreLogger.LogInfo(this, "Trying to refilter campaigns after registeration");
-                List<Campaign> newAgeRestrictedCampaigns;
-                List<Campaign> newAvCampaigns = FilterCampaigns(restrictedCampaigns, newAge, out newAgeRestrictedCampaigns);
-                List<Campaign> refilteredNewCampaigns = FilterCampaigns(new List<Campaign>(campaigns.Values), newAge, out restrictedCampaigns);
-                // FilterCampaigns returns null only when nothing was restricted under oldAge. An
-                // empty list still sends a command.
-                if (newAvCampaigns != null) {
-                    List<Campaign> promoCampaigns;
-                    // includesPromos reflects only the newly allowed campaigns, while the list
-                    // sent is rebuilt from every campaign allowed at newAge.
-                    bool includesPromos = TryBuildPromoCampaignsList(newAvCampaigns, out promoCampaigns);
-                    promoCampaigns = null;
-                    TryBuildPromoCampaignsList(refilteredNewCampaigns, out promoCampaigns);
-                    if (promoCampaigns == null) {
-                        promoCampaigns = BuildDefaultPromoCampaigns(false);
-                    }
-                    CampaignCommand campaignsCommand = new CampaignCommand(this, promoCampaigns,
-                                                                           true, includesPromos);
-                    commandListener.Process(campaignsCommand);
+            lock (_padLock) {
+                List<Campaign> restrictedCampaigns = null;
+                // This filters with the old age so restrictedCampaigns holds what was hidden before
+                // activation. Refiltering that subset with newAge at 233 yields the campaigns that
+                // only the new age lets through.
+                List<Campaign> availableCampaigns = FilterCampaigns(new List<Campaign>(campaigns.Values), oldAge, out restrictedCampaigns);
+                if (!isTriggersRegistered) {
+                    isTriggersRegistered = true;
+                    RegisterTriggersForCampaignsList(availableCampaigns);
+                }
+                if (isTriggersRegistered && !isMigrated && synced) {
+                    isMigrated = true;
+                    migrationController.Migrate();
+                }
+                // The registration at 224 may already have cleared NewPlayer, so this branch can run
+                // in the same call that first registered triggers.
+                if (!playerController.NewPlayer) {
+                    CoreLogger.LogInfo(this, "Trying to refilter campaigns after registeration");
+                    List<Campaign> newAgeRestrictedCampaigns;
+                    List<Campaign> newAvCampaigns = FilterCampaigns(restrictedCampaigns, newAge, out newAgeRestrictedCampaigns);
+                    List<Campaign> refilteredNewCampaigns = FilterCampaigns(new List<Campaign>(campaigns.Values), newAge, out restrictedCampaigns);
+                    // FilterCampaigns returns null only when nothing was restricted under oldAge. An
+                    // empty list still sends a command.
+                    if (newAvCampaigns != null) {
+                        List<Campaign> promoCampaigns;
+                        // includesPromos reflects only the newly allowed campaigns, while the list
+                        // sent is rebuilt from every campaign allowed at newAge.
+                        bool includesPromos = TryBuildPromoCampaignsList(newAvCampaigns, out promoCampaigns);
+                        promoCampaigns = null;
+                        TryBuildPromoCampaignsList(refilteredNewCampaigns, out promoCampaigns);
+                        if (promoCampaigns == null) {
+                            promoCampaigns = BuildDefaultPromoCampaigns(false);
+                        }
+                        CampaignCommand campaignsCommand = new CampaignCommand(this, promoCampaigns,
+                                                                               true, includesPromos);
+                        commandListener.Process(campaignsCommand);
 
-                    // NewPlayer is forced on so that ONDOWNLOAD campaigns unlocked by the new age
-                    // get their one-time unlock. RegisterTriggersForCampaignsList clears it again,
-                    // and the next line guarantees it is false even when that list is empty.
-                    playerController.NewPlayer = true;
-                    RegisterTriggersForCampaignsList(newAvCampaigns);
-                    playerController.NewPlayer = false;
-                    DownloadAllAssetsForCampaigns(newAvCampaigns);
-                    PersistCampaigns();
+                        // NewPlayer is forced on so that ONDOWNLOAD campaigns unlocked by the new age
+                        // get their one-time unlock. RegisterTriggersForCampaignsList clears it again,
+                        // and the next line guarantees it is false even when that list is empty.
+                        playerController.NewPlayer = true;
+                        RegisterTriggersForCampaignsList(newAvCampaigns);
+                        playerController.NewPlayer = false;
+                        DownloadAllAssetsForCampaigns(newAvCampaigns);
+                        PersistCampaigns();
+                    }
                 }
             }
         }
