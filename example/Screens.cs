@@ -99,7 +99,7 @@ public static class Screens
 	}
 
 	/// <summary>A blank part with a renderer; a screen's own ShowSystem uses local show so that it starts hidden.</summary>
-	static GameObject Part(string name, Transform parent, bool screen)
+	internal static GameObject Part(string name, Transform parent, bool screen)
 	{
 		GameObject go = new GameObject(name, typeof(MeshRenderer), typeof(ShowSystem));
 		go.transform.parent = parent;
@@ -107,7 +107,7 @@ public static class Screens
 		return go;
 	}
 
-	static TextBox Text(string name, Transform parent, bool shows)
+	internal static TextBox Text(string name, Transform parent, bool shows)
 	{
 		GameObject go = shows ? new GameObject(name, typeof(ShowSystem)) : new GameObject(name);
 		go.transform.parent = parent;
@@ -115,7 +115,7 @@ public static class Screens
 	}
 
 	/// <summary>A button whose label is the child "ButtonText" that the managers look up.</summary>
-	static GameObject NewButton(string name, Transform parent, Script released)
+	internal static GameObject NewButton(string name, Transform parent, Script released)
 	{
 		GameObject go = Part(name, parent, false);
 		go.AddComponent<BoxCollider>();

@@ -19,6 +19,7 @@ public static class StartScene
 		new GameObject("TriggerManager").AddComponent<TriggerManager>();
 		new GameObject("IntrasonicsListener").AddComponent<IntrasonicsEventListener>();
 		Screens.Load();
+		GameLevel.Load();
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
 		new GameObject("ControlCOM").AddComponent<ControlCOM>();
 		// The AR camera, off until the AR view opens (the OpenAR node, as a scene button would run it).

@@ -1,7 +1,8 @@
 // Games from the start: practice, on-demand (asymmetric, joined), a game campaign's game and the scheduled game,
-// each started as the app starts it, the backend stand-in answering. A GameManager stands where the game scene
-// holds one, so question and result commands have somewhere to land. Each test waits until the threads its game
-// started are through: a thread still running at the next boot would build controllers into the fresh app.
+// each started as the app starts it, the backend stand-in answering. The start scene's game level (GameManager,
+// QuestionManager, the quiz overlay) plays the symmetric games; their answers go in through the answer nodes. Each
+// test waits until the threads its game started are through: a thread still running at the next boot would build
+// controllers into the fresh app.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,12 +17,12 @@ using Xunit;
 [Collection("App")]
 public class GamesTests
 {
-	/// <summary>Boots the app (client-status mode for this boot when asked) and adds the game scene's GameManager.</summary>
+	/// <summary>Boots the app (client-status mode for this boot when asked); returns the scene's GameManager.</summary>
 	static GameManager Boot(bool clientStatus = false)
 	{
 		App.Boot(beforeLoad: () => BackendServer.ScheduledStartInSeconds = 4,
 			config: clientStatus ? new[] { "PlayerController.ClientSyncAPI=ClientStatus" } : new string[0]);
-		return new GameObject("GameManager").AddComponent<GameManager>();
+		return Global.gameManager;
 	}
 
 	/// <summary>Waits for the boot's downloads of the game campaigns' games (6001, 6002) into the game cache.</summary>
@@ -49,6 +50,17 @@ public class GamesTests
 		return (T)gm.GetCurrentQuestion();
 	}
 
+	/// <summary>Answers question seq as the player does: the answer node of that button runs while the answers show.</summary>
+	static BaseQuestionCommand Press(int seq, int button)
+	{
+		QuestionManager qm = Global.questionManager;
+		App.Until(() => qm.questionActive && Global.currQuestionCommand.QuestionSequenceNumber == seq && qm.processState == QuestionManager.eProcessState.EFS_ACTIVE
+			&& qm.questionFlow[qm.questionFlowIndex] == QuestionManager.eQuestionFlowState.QUESTION_ANSWERS, "the answers of question " + seq, 30);
+		Assert.True(UnityHost.SendMessage("_Answer" + "ABC"[button], "Run", null));
+		return Global.currQuestionCommand;
+	}
+
+	/// <summary>The check of an on-demand question; this scene's game level plays no asymmetric game, so the test moves on.</summary>
 	static bool Checked(GameManager gm, BaseQuestionCommand q)
 	{
 		App.Until(() => q.CheckSuccess != null, "the check of question " + q.QuestionSequenceNumber, 30);
@@ -65,29 +77,32 @@ public class GamesTests
 	}
 
 	[Fact]
-	public void PracticeGameFromTheShippedXmlIsJudgedOnTheDevice()
+	public void PracticeGameFromTheShippedXmlIsPlayedThroughTheAnswerButtonsAndJudgedOnTheDevice()
 	{
 		GameManager gm = Boot();
-		Global.backendCOM.StartPracticeGame();
-		App.Until(() => Global.backendCOM.gameCommandPractice != null, "the practice game command");
+		Assert.True(UnityHost.SendMessage("BackendCOM", "StartPracticeGame", null));
+		App.Until(() => App.Ran("GameIntro") && App.Ran("GameDefault"), "the practice game's intro and default script");
 		GameCommand gc = Global.backendCOM.gameCommandPractice;
 		Assert.True(gc.PracticeGame && gc.FreeGame && gc.RegisteredForFreeGame);
 		Assert.Equal(8, gc.QuestionCount);
 		// The endgame block of the practice XML reaches the stored game.
 		Assert.Equal(1000, ControllerRepository.GetGameControllerInstance().GetGameInstance(gc.GameInstanceId).Endgame.NextPullDelay);
 
-		// The shipped game is the one the built-in GameFlowTest plays: eliminators at 4 and 7.
+		// The shipped game is the one the built-in GameFlowTest plays: eliminators at 4 and 7, which the scene's
+		// quiz overlay has no entry for (their start script is unhandled), so they are posted as their command allows.
 		int[] right = { 2, 3, 3, 1, 6670, 1, 2, 1794 };
 		for (int i = 0; i < right.Length; i++)
 		{
 			BaseQuestionCommand q;
 			if (right[i] > 3) { var e = Question<EliminatorQuestionCommand>(gm, i); e.PostAnswer(right[i], 10); q = e; }
-			else { var m = Question<MultichoiceQuestionCommand>(gm, i); m.PostAnswer(right[i] == 1, right[i] == 2, right[i] == 3); q = m; }
-			Assert.True(Checked(gm, q));
+			else q = Press(i, right[i] - 1);
+			App.Until(() => q.CheckSuccess != null, "the check of question " + i, 30);
+			Assert.True(q.CheckSuccess.Value);
 		}
-		App.Until(() => gm.result != null && App.Logged("Joined Game List is Empty"), "the game result");
+		App.Until(() => App.Ran("GameFinished"), "the end of the game", 30);
 		Assert.True(gm.result.GameWon);
 		Assert.False(App.Requested("postAnswer"));
+		Assert.Empty(App.Exceptions());
 	}
 
 	[Fact]
@@ -120,8 +135,7 @@ public class GamesTests
 		Settle();
 		ControllerRepository.GetPlayerControllerInstance().SetPlayerActivated(true);
 		UnityHost.SendMessage("IntrasonicsListener", "onIntrasonicsDecoderEvent", "ID_EVENT:4713:" + DateTimeOffset.Now.ToUnixTimeMilliseconds());
-		var q = Question<MultichoiceQuestionCommand>(gm, 0);
-		q.PostAnswer(true, false, false);
+		Press(0, 0);
 		App.Until(() => gm.result != null, "the game result");
 		Assert.True(gm.result.GameWon);
 
@@ -146,7 +160,7 @@ public class GamesTests
 		var q = Question<MultichoiceQuestionCommand>(gm, 0);
 		Assert.Equal("Which colour do you get by mixing blue and yellow?", q.QuestionText);
 		Assert.Equal("Green", q.Answer2Text);
-		q.PostAnswer(true, false, false);
+		Press(0, 0);
 		App.Until(() => gm.result != null, "the game result");
 		Assert.False(q.CheckSuccess.Value || gm.result.GameWon);
 		Assert.True(App.Requested("gameclient/postAnswer.html") && App.Requested("checkSuccess=true"));
@@ -161,6 +175,7 @@ public class GamesTests
 	public void ScheduledGameStartsWhenPaidOrWhenFreeAndRegistered(bool free, bool registered, int balance, bool starts)
 	{
 		GameManager gm = Boot(clientStatus: true);
+		Global.triggerManager.ProcessTriggers(false);	// no trigger popup in the alert the forced-exit error goes to
 		App.Until(() => Global.backendCOM.gameCommand != null, "the scheduled game command");
 		GameInstanceId id = Global.backendCOM.gameCommand.GameInstanceId;
 		ControllerRepository.GetGameControllerInstance().GetGameInstance(id).FreeGame = free;
@@ -172,6 +187,11 @@ public class GamesTests
 		BackendServer.FailCalls = true;
 		App.Until(() => App.Logged("pull errors limit exceeded") || App.Logged("New message: Game has not been paid"), "the start");
 		Assert.Equal(starts, gm.GetCurrentQuestion() != null);
+		// Only the started game's failure is a forced-exit error, which the question manager hands to the alert.
+		App.Until(() => !starts || Global.alertScreenManager.IsShowing(), "the forced-exit alert");
+		UnityHost.Frames(10);
+		Assert.Equal(starts, Global.alertScreenManager.IsShowing());
+		if (starts) Assert.Equal(Global.textManager.GetText("#SYSTEM_ERROR_MESSAGE_GENERAL"), Global.alertScreenManager.alertDialogText.TbText);
 		Cancel(() => App.Logged(starts ? "] Question data data pull errors limit exceeded" : "] Game has not been paid"));
 	}
 

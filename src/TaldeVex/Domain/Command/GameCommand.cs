@@ -94,8 +94,8 @@ namespace TaldeVex.Domain.Command
 		public Asset GameBackground
 		{
             // Keyed by GameId, not by instance, so all instances of one game show the same
-            // background.
-            get { return campaignsController.GetCampaignForGameId(gameInstanceId.GameId).GameBackground; }
+            // background; a game of no campaign (practice, scheduled) has none.
+            get { Campaign campaign = campaignsController.GetCampaignForGameId(gameInstanceId.GameId); return campaign == null ? null : campaign.GameBackground; }
 		}
 		public override string ToString()
 		{
