@@ -19,6 +19,8 @@ public static class StartScene
 		new GameObject("TriggerManager").AddComponent<TriggerManager>();
 		new GameObject("IntrasonicsListener").AddComponent<IntrasonicsEventListener>();
 		Screens.Load();
+		// The main camera that buttons cast their touch rays from and the carousel turns with.
+		new GameObject("MainCamera", typeof(Camera), typeof(MainCamera));
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
 		new GameObject("ControlCOM").AddComponent<ControlCOM>();
 		// The AR camera, off until the AR view opens (the OpenAR node, as a scene button would run it).

@@ -120,8 +120,6 @@ public class ScriptTests
 	public void AButtonPressAndReleaseRunItsScriptsInLateUpdate()
 	{
 		App.Boot();
-		GameObject cam = new GameObject("MainCamera");
-		Global.mainCamera = cam.AddComponent<Camera>();
 		GameObject holder = new GameObject("Buttons");
 		GameObject go = new GameObject("Ok");
 		go.transform.parent = holder.transform;
