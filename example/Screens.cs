@@ -73,8 +73,8 @@ public static class Screens
 		topups.fadeOutScript = Show("FadeOutTopup", topup, false, 0.25f);
 		topup.SetActive(true);
 
-		// The trigger popup's buttons hand the choice to TriggerManager; the basket, coupon and main menu screens
-		// are not in this scene, so their scripts only log.
+		// The trigger popup's buttons hand the choice to TriggerManager; the basket and coupon screens are not in
+		// this scene and the main menu holds only its carousel, so their scripts only log.
 		TriggerManager triggers = Global.triggerManager;
 		triggers.popupSelect = TriggerButton("PopupSelect", true);
 		triggers.popupCancel = TriggerButton("PopupCancel", false);
@@ -96,6 +96,25 @@ public static class Screens
 		triggers.genericErrorPopup = generic;
 
 		Global.messageManager.errorExitScript = StartScene.Node(Script.eScriptCmd.ESC_QUIT_APPLICATION, "ErrorExit", null);
+	}
+
+	/// <summary>The main menu: its carousel of LocalGlobal.NUM_CAROUSEL_SCREENS screens, turned by a sideways flick
+	/// and made from a blank page held out of the scene (an image part and the title and body texts SetScreen fills).</summary>
+	public static void MainMenu()
+	{
+		GameObject page = new GameObject("CarouselPage");
+		page.SetActive(false);
+		CarouselScreen screen = page.AddComponent<CarouselScreen>();
+		screen.images = new GameObject[] { Part("PageImage", page.transform, false) };
+		screen.textFields = new TextBox[] { Text("PageTitle", page.transform, false), Text("PageBody", page.transform, false) };
+		GameObject menu = new GameObject("MainMenu");
+		GameObject ring = Part("Carousel", menu.transform, false);
+		CarouselManager carousel = ring.AddComponent<CarouselManager>();
+		carousel.numberOfScreens = LocalGlobal.NUM_CAROUSEL_SCREENS;
+		carousel.baseScreen = page;
+		carousel.flickController = ring.AddComponent<Flick>();
+		carousel.flickController.verticalFlick = false;
+		menu.AddComponent<MainMenuManager>().mainMenuCarousel = carousel;
 	}
 
 	/// <summary>A blank part with a renderer; a screen's own ShowSystem uses local show so that it starts hidden.</summary>

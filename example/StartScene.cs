@@ -21,6 +21,7 @@ public static class StartScene
 		Screens.Load();
 		// The main camera that buttons cast their touch rays from and the carousel turns with.
 		new GameObject("MainCamera", typeof(Camera), typeof(MainCamera));
+		Screens.MainMenu();
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
 		new GameObject("ControlCOM").AddComponent<ControlCOM>();
 		// The AR camera, off until the AR view opens (the OpenAR node, as a scene button would run it).
@@ -33,6 +34,9 @@ public static class StartScene
 		Under(Boot, Script.eScriptCmd.ESC_BE_INIT_GAME_COMMAND_SCRIPTS, "GameScripts", "GameDefault", "GameError");
 		Under(Boot, Script.eScriptCmd.ESC_BE_INITIALISE_GAME_RESULT_COMMAND_SCRIPTS, "GameResultScripts", "GameResultDefault", "GameResultError");
 		Under(Boot, Script.eScriptCmd.ESC_BE_INIT_CAMPAIGN_COMMAND_SCRIPTS, "CampaignScripts", "CampaignDefault", "CampaignError");
+		// After its log, the campaign outcome puts the featured campaigns on the main menu's carousel.
+		Script carousel = Node(Script.eScriptCmd.ESC_NULL, "UpdateMainMenuCarousel", Outcomes["CampaignDefault"].transform);
+		carousel.lcmd = LocalScript.eLocalScriptCmd.ELSC_UPDATE_MAINMENU_CAROUSEL;
 		Under(Boot, Script.eScriptCmd.ESC_BE_INITIALISE_BASKET, "BasketScripts", "BasketDefault", "BasketError");
 		Script triggers = Under(Boot, Script.eScriptCmd.ESC_ENABLE_TRIGGER_PROCESSING, "TriggerProcessing");
 		triggers.varBool = new bool[] { true };

@@ -1,6 +1,7 @@
 // Campaigns from the start: ESC_BE_INIT_CAMPAIGN_COMMAND_SCRIPTS (CampaignCOM -> CoreController.InitCampaignsSynch) against
 // the backend stand-in; the delta, the age and gender rules, the stored campaigns and asset cache, AR data sets.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -44,9 +45,21 @@ public class CampaignsTests
 	public void SyncFromTheStartSendsTheDefaultPromoThenTheServersCampaignsToCampaignCOM()
 	{
 		App.Boot();
+		// The main menu carousel's pages as each campaign outcome sets them.
+		var pages = new List<CarouselManager.CarouselPage[]>();
+		App.Until(() =>
+		{
+			CarouselManager.CarouselPage[] set = LocalGlobal.mainMenuManager.pageEntries;
+			if (set.Length > 0 && !pages.Contains(set)) pages.Add(set);
+			return Featured().Contains(7001L);
+		}, "the featured campaign");
 		Synced();
 
 		Assert.True(App.Log().Count(l => l.Contains(">>>: CampaignDefault")) >= 2, "CampaignCOM ran its default script for the promo and for the sync");
+		// One page each, promo title and body: the default promo 9001's, then the featured campaign 7001's.
+		Assert.Equal(new[] { new[] { "Welcome", "Try the practice quiz while you wait for the next live game." },
+			new[] { "Stand-in Promotion", "Hear the cue or point the camera at the poster." } }, pages.Select(p => p.Single().textFields).ToArray());
+		Assert.True(LocalGlobal.mainMenuManager.IsCarouselInitialised());
 		Campaign promo = CampaignsController.defaultPromoCampaigns.Single();
 		Assert.Equal(9001, promo.CampaignId);
 		Assert.NotNull(promo.HeaderImage.Data);

@@ -158,8 +158,12 @@ public class ScriptTests
 	public void TheMainMenuCarouselPollsSafelyBeforeItIsSet()
 	{
 		App.Boot();
+		// The scene's main menu polls every frame; its carousel stays unset while the campaign outcome's node is off.
+		UnityHost.Find("_UpdateMainMenuCarousel").SetActive(false);
 		App.Until(() => Global.campaignCommand != null, "the campaign command");
-		new GameObject("MainMenu").AddComponent<MainMenuManager>().UpdateCarouselImages();
+		LocalGlobal.mainMenuManager.UpdateCarouselImages();
+		Assert.False(LocalGlobal.mainMenuManager.IsCarouselInitialised());
+		Assert.Empty(App.Exceptions());
 	}
 
 	[Fact]
