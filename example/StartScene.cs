@@ -13,18 +13,20 @@ public static class StartScene
 	/// <summary>Creates the managers and BackendCOM (whose Awake starts the core), runs the first frame, then the boot scripts.</summary>
 	public static void Load()
 	{
+		// First, so that its input pass runs before the buttons read it each frame.
+		new GameObject("ControlCOM").AddComponent<ControlCOM>();
 		new GameObject("GlobalData").AddComponent<GlobalData>();
 		new GameObject("TextManager").AddComponent<TextManager>();
 		new GameObject("MessageManager").AddComponent<MessageManager>();
 		new GameObject("TriggerManager").AddComponent<TriggerManager>();
 		new GameObject("IntrasonicsListener").AddComponent<IntrasonicsEventListener>();
 		Screens.Load();
-		// The main camera that buttons cast their touch rays from and the carousel turns with.
-		new GameObject("MainCamera", typeof(Camera), typeof(MainCamera));
+		// The main camera that buttons cast their touch rays from and the carousel turns with, set back from the
+		// screens at the origin.
+		new GameObject("MainCamera", typeof(Camera), typeof(MainCamera)).GetComponent<MainCamera>().defaultStartPos = new Vector3(0, 0, -10);
 		Screens.MainMenu();
 		GameLevel.Load();
 		new GameObject("BackendCOM").AddComponent<BackendCOM>();
-		new GameObject("ControlCOM").AddComponent<ControlCOM>();
 		// The AR camera, off until the AR view opens (the OpenAR node, as a scene button would run it).
 		GameObject ar = new GameObject("ARCamera");
 		ar.SetActive(false);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using TaldeVex.Core.HTTP;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Exception;
@@ -117,27 +118,23 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void AButtonPressAndReleaseRunItsScriptsInLateUpdate()
+	public void TheAlertsButtonTouchedThroughTheMainCameraRunsItsReleasedScriptInLateUpdate()
 	{
 		App.Boot();
-		GameObject holder = new GameObject("Buttons");
-		GameObject go = new GameObject("Ok");
-		go.transform.parent = holder.transform;
-		go.transform.position = new Vector3(0, 0, 10);
-		go.AddComponent<BoxCollider>();
-		Button button = go.AddComponent<Button>();
-		button.pressedScript = SetString("pressed");
-		button.releasedScript = SetString("released");
+		Global.triggerManager.ProcessTriggers(false);
+		App.Until(() => App.Ran("ActivationFail"), "the boot");
+		Global.alertScreenManager.ShowInfoAlertScreen("Hello", "OK", null);
 		UnityHost.Frame();
 
-		Vector3 at = Global.mainCamera.WorldToScreenPoint(go.transform.position);
+		// The single button keeps the released script the scene gave it, the alert's hide script.
+		Vector3 at = Global.mainCamera.WorldToScreenPoint(Global.alertScreenManager.buttons[2].transform.position);
 		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Began } };
 		UnityHost.Frame();
-		Assert.Equal("pressed", Last);
+		Assert.True(Global.alertScreenManager.IsShowing());
 		Input.touches = new[] { new Touch { position = at, phase = TouchPhase.Ended } };
 		UnityHost.Frame();
 		Input.touches = new Touch[0];
-		Assert.Equal("released", Last);
+		Assert.False(Global.alertScreenManager.IsShowing());
 	}
 
 	[Fact]
