@@ -57,9 +57,32 @@ namespace UnityEngine
 		}
 		public static Object Instantiate(Object original)
 		{
-			if (original is GameObject) return ((GameObject)original).Clone(null);
-			if (original is Component) return ((Component)original).gameObject.Clone(null).GetComponent(original.GetType());
-			return original.Copy();
+			if (!(original is GameObject) && !(original is Component)) return original.Copy();
+			Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
+			(original is GameObject ? (GameObject)original : ((Component)original).gameObject).Clone(null, copies);
+			foreach (Object copy in copies.Values) if (copy is MonoBehaviour) Remap(copy, copies);
+			return copies[original];
+		}
+
+		/// <summary>As Unity does, a copied script's serialized references into the copied hierarchy point at the copies, and
+		/// its serialized arrays are its own.</summary>
+		static void Remap(Object copy, Dictionary<Object, Object> copies)
+		{
+			Object mapped;
+			for (Type t = copy.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
+					object value = f.GetValue(copy);
+					if (value is Object && copies.TryGetValue((Object)value, out mapped)) f.SetValue(copy, mapped);
+					else if (value is Object[])
+					{
+						Array own = (Array)((Array)value).Clone();
+						for (int i = 0; i < own.Length; i++)
+							if (own.GetValue(i) is Object && copies.TryGetValue((Object)own.GetValue(i), out mapped)) own.SetValue(mapped, i);
+						f.SetValue(copy, own);
+					}
+				}
 		}
 	}
 
@@ -177,9 +200,10 @@ namespace UnityEngine
 			foreach (Transform c in transform.children.ToArray()) c.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
-		internal GameObject Clone(Transform parent)
+		internal GameObject Clone(Transform parent, Dictionary<Object, Object> copies)
 		{
 			GameObject copy = new GameObject(name);
+			copies[this] = copy; copies[transform] = copy.transform;
 			copy._active = _active; copy.layer = layer; copy.tag = tag;
 			Transform t = transform, ct = copy.transform;
 			ct.SetParent(parent); ct.localPosition = t.localPosition; ct.localRotation = t.localRotation; ct.localScale = t.localScale;
@@ -189,9 +213,10 @@ namespace UnityEngine
 				cc.gameObject = copy; cc.destroyed = false;
 				if (cc is MonoBehaviour) { ((MonoBehaviour)cc).ResetRuntime(); Unserialized(cc); }
 				copy.components.Add(cc);
+				copies[c] = cc;
 				UnityHost.Added(cc);
 			}
-			foreach (Transform child in t.children.ToArray()) child.gameObject.Clone(ct);
+			foreach (Transform child in t.children.ToArray()) child.gameObject.Clone(ct, copies);
 			return copy;
 		}
 
