@@ -94,9 +94,8 @@ public class ScriptTests
 	public void ShowAndFadeCommandsActOnAShowSystemAndRunThePostScriptAfterTheShow()
 	{
 		App.Boot();
-		GameObject panel = new GameObject("Panel");
-		panel.AddComponent<MeshRenderer>();
-		ShowSystem show = panel.AddComponent<ShowSystem>();
+		GameObject panel = LocalGlobal.quizOverlayManager.infoBackground;
+		ShowSystem show = panel.GetComponent<ShowSystem>();
 		App.Until(() => show.Initialised, "the show system to start");
 
 		Script hide = Node(Script.eScriptCmd.ESC_SHOW, "Hide");
