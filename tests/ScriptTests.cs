@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using TaldeVex.Core.HTTP;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Exception;

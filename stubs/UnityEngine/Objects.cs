@@ -69,20 +69,27 @@ namespace UnityEngine
 		static void Remap(Object copy, Dictionary<Object, Object> copies)
 		{
 			Object mapped;
-			for (Type t = copy.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			foreach (FieldInfo f in ScriptFields(copy, true))
+			{
+				object value = f.GetValue(copy);
+				if (value is Object && copies.TryGetValue((Object)value, out mapped)) f.SetValue(copy, mapped);
+				else if (value is Object[])
 				{
-					if (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
-					object value = f.GetValue(copy);
-					if (value is Object && copies.TryGetValue((Object)value, out mapped)) f.SetValue(copy, mapped);
-					else if (value is Object[])
-					{
-						Array own = (Array)((Array)value).Clone();
-						for (int i = 0; i < own.Length; i++)
-							if (own.GetValue(i) is Object && copies.TryGetValue((Object)own.GetValue(i), out mapped)) own.SetValue(mapped, i);
-						f.SetValue(copy, own);
-					}
+					Array own = (Array)((Array)value).Clone();
+					for (int i = 0; i < own.Length; i++)
+						if (own.GetValue(i) is Object && copies.TryGetValue((Object)own.GetValue(i), out mapped)) own.SetValue(mapped, i);
+					f.SetValue(copy, own);
 				}
+			}
+		}
+
+		/// <summary>A script's own fields, from its type up to MonoBehaviour, that Unity serializes (public or
+		/// [SerializeField], and not [NonSerialized]) or, with serialized false, the others.</summary>
+		internal static IEnumerable<FieldInfo> ScriptFields(Object script, bool serialized)
+		{
+			for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (serialized != (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)))) yield return f;
 		}
 	}
 
@@ -224,9 +231,7 @@ namespace UnityEngine
 		static void Unserialized(Component copy)
 		{
 			object fresh = Activator.CreateInstance(copy.GetType(), true);
-			for (Type t = copy.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) f.SetValue(copy, f.GetValue(fresh));
+			foreach (FieldInfo f in ScriptFields(copy, false)) f.SetValue(copy, f.GetValue(fresh));
 		}
 	}
 
