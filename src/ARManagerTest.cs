@@ -17,6 +17,7 @@ public class ARManagerTest : MonoBehaviour {
 
 		if (TrackerManager.Instance.GetTracker (Tracker.Type.IMAGE_TRACKER) == null) {
 			Debug.Log ("Tracker not init");
+			return;
 		}
 		
 		string dataFile = Application.persistentDataPath+"/testdb1.xml";
