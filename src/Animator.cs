@@ -331,6 +331,7 @@ public class Animator : MonoBehaviour
 	{
 		animState = newAnim;
 		stateTime = 0.0f;
+		animValue = 0.0f;
 		// Disabling the component stops Update, so stateTime only advances while an animation is
 		// active.
 		enabled = (newAnim != eAnimation.EANIMATION_OFF);
