@@ -305,6 +305,7 @@ public class Button : MonoBehaviour
 				CoreLogger.LogDebug(this, "Button cancelled by moving off it when pressed: "+name);
 				// Clears the shared nominations even when another button made them.
 				frameButtonPressed = null;
+				frameButtonPriority = -1;
 				frameButtonReleased = null;
 				frameButtonReleasedPriority = -1;
 				
