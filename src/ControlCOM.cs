@@ -165,6 +165,7 @@ public class ControlCOM : MonoBehaviour {
                         LoadLevel(loadLevelNames[i], null);
                         loadLevelState[i] = 1;
                         levelsLoaded++;
+                        break;
                     }
                 }
             } else if (LocalGlobal.data != null && levelLoad == null) { // Stop and wait...
