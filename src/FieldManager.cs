@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 using TaldeVex.Core;
 using TaldeVex.Core.Tools;
@@ -24,6 +25,8 @@ public class FieldManager : MonoBehaviour
 	public const float UPPER_FIELD_VIEW_POSITION_PERC_Y = 30;
 
 	private float allFieldsSize;
+
+	private Dictionary<GameObject, float> fieldBaseY = new Dictionary<GameObject, float>();
 
 	private Flick hFlick;
 	private Slider hSlider;
@@ -235,7 +238,7 @@ public class FieldManager : MonoBehaviour
 			fieldSize = fieldSize - PercentagePosition.GetPercentagePositionSize2Y(additionalGapPercentage);
 			
 			// Aborts with limitsSet still false, so GenerateLimits is tried again next frame.
-			if (fieldSize == 0)
+			if (fieldSize + PercentagePosition.GetPercentagePositionSize2Y(additionalGapPercentage) == 0)
 			{
 				CoreLogger.LogWarning(this, "No bounds set for field entry: " + fields[i].name + "   [" + name + "]");
 				
@@ -246,7 +249,13 @@ public class FieldManager : MonoBehaviour
 			{
 				// With useStartingPosition the field keeps its own y shifted by startY; otherwise
 				// it goes to startY less its offset.
-				fields[i].transform.position = new Vector3(fields[i].transform.position.x, fields[i].transform.position.y + startY, fields[i].transform.position.z);
+				float baseY;
+				if (!fieldBaseY.TryGetValue(fields[i], out baseY))
+				{
+					baseY = fields[i].transform.position.y;
+					fieldBaseY[fields[i]] = baseY;
+				}
+				fields[i].transform.position = new Vector3(fields[i].transform.position.x, baseY + startY, fields[i].transform.position.z);
 			}
 			else
 			{
