@@ -236,7 +236,7 @@ public static class Global {
 	{
 		if (lerpIn < 0.5f)
 		{
-			return 1 - Curve(lerpIn * 2f) * 0.5f;
+			return 0.5f - Curve(lerpIn * 2f) * 0.5f;
 		}
 		else
 		{
