@@ -247,9 +247,10 @@ public class GlobalData : MonoBehaviour
                 Global.debugMode = false;
                 Global.drawDebugText = false;
             }
-            // Deactivating stops later Update calls while the rest of this body still runs, so the
-            // controller settings are copied once, on the first frame the core controller exists.
-            gameObject.SetActive(false);
+            // Disabling this component stops later Update calls while the rest of this body still
+            // runs, so the controller settings are copied once, on the first frame the core
+            // controller exists.
+            enabled = false;
 
             LocalGlobal.data.SetGlobalBool(eGBools.EGBOOL_MAIN_MENU_DUAL_BUTTONS, TaldeVex.Core.Controller.ControllerRepository.GetCoreControllerInstance().trayButtons == 2);
             LocalGlobal.data.SetGlobalBool(eGBools.EGBOOL_GENDER_REQUIRED, TaldeVex.Core.Controller.ControllerRepository.GetCoreControllerInstance().genderRequired);
