@@ -111,6 +111,7 @@ public class GlobalTintManager : MonoBehaviour
 
     void UpdateDynamics()
     {
+        dynamicObjects.RemoveAll(o => o == null);
         foreach (GlobalTint tintObj in dynamicObjects)
         {
             tintObj.UpdateColour();
@@ -119,6 +120,7 @@ public class GlobalTintManager : MonoBehaviour
 
     void UpdateBasics()
     {
+        basicObjects.RemoveAll(o => o == null);
         foreach (GlobalTint tintObj in basicObjects)
         {
             tintObj.UpdateColour();
