@@ -180,12 +180,12 @@ public class PercentagePosition : MonoBehaviour {
                     break;
             }
 
-            newPos = new Vector3(GetPercentagePositionX(percentagePosition.x + ((percentagePosition.width * 0.5f) / horizRetainRatio)), GetPercentagePosition2Y(percentagePosition.y + percentagePosition.height * 0.5f), basePos.z);
+            newPos = new Vector3(GetPercentagePositionX(percentagePosition.x + ((percentagePosition.width * 0.5f) * horizRetainRatio)), GetPercentagePosition2Y(percentagePosition.y + percentagePosition.height * 0.5f), basePos.z);
 
             if (percentagePosition.width != 0 && percentagePosition.height != 0)
             {
                 // Size is height-relative in both axes, so the box keeps its shape. For the corner
-                // and top-middle modes the half width is divided by the ratio to place the centre
+                // and top-middle modes the half width is multiplied by the ratio to place the centre
                 // in width percent.
                 this.transform.localScale = new Vector3(percentagePosition.width * PANE_SCALE, percentagePosition.height * PANE_SCALE * (retainRatio ? 1f : o_invScreenRatio), 1);
             }
