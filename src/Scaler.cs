@@ -84,6 +84,7 @@ public class Scaler : MonoBehaviour {
                 baseScaleDuration = scaleDuration;
 
                 currentWorkScale = baseWorkScale * startScale;
+                startWorkScale = baseWorkScale * startScale;
                 deltaScale = baseWorkScale * (endScale - startScale) / scaleDuration;
                 endWorkScale = baseWorkScale * endScale;
                 initialised = true;
@@ -116,7 +117,7 @@ public class Scaler : MonoBehaviour {
                         float wobbleScale = endScale + ((1 - Mathf.Cos(totalTimeElapsed * Mathf.PI * 6 / scaleDuration)) * 0.5f * (startScale - endScale));
                         Global.AddDebugText("Wobble: " + wobbleScale + " startScale: " + startScale + "   endScale: " + endScale);
                         
-				        currentWorkScale = Vector3.Lerp (endWorkScale * wobbleScale , endWorkScale, totalTimeElapsed/scaleDuration);
+				        currentWorkScale = Vector3.Lerp (baseWorkScale * wobbleScale , endWorkScale, totalTimeElapsed/scaleDuration);
                         break;
                 }
 
