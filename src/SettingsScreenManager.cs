@@ -118,14 +118,16 @@ public class SettingsScreenManager : MonoBehaviour
     private void SetPageElementVisibility() {
         for( int i = 0; i < entries.Length; i++ ) {
             // As we have the logical variable show and we are using the boolean useLocalShow that hides at start, node to use opposite vales.
-            entries[ i ].GetComponent<ShowSystem>().useLocalShow = !showEntry[ i ];
+            if( entries[ i ].GetComponent<ShowSystem>() ) {
+                entries[ i ].GetComponent<ShowSystem>().useLocalShow = !showEntry[ i ];
+            }
         }
     }
 
     private bool PageElementsInitialised() {
 
         for( int i = 0; i < entries.Length; i++ ) {
-            if( !entries[ i ].GetComponent<ShowSystem>().Initialised ) {
+            if( entries[ i ].GetComponent<ShowSystem>() && !entries[ i ].GetComponent<ShowSystem>().Initialised ) {
                 return false;
             }
         }
@@ -179,6 +181,10 @@ public class SettingsScreenManager : MonoBehaviour
      * whenever some setting has been changed to save.
      */
     public void PersistSettingsIfChanged() {
+        // Without a baseline the page never initialized, so the buttons hold no real settings.
+        if( settings == null ) {
+            return;
+        }
         // The new values come from the on-screen button states, not from the config.
         Settings newSettings = GetCurrentSettings();
 
