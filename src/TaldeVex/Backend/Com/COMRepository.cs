@@ -235,8 +235,9 @@ namespace TaldeVex.Backend.Com
                 {
                     if (null == basketCOM)
                     {
-                        basketCOM = new BasketCOM();
-                        basketCOM.Initialize();
+                        BasketCOM created = new BasketCOM();
+                        created.Initialize();
+                        basketCOM = created;
                     }
                 }
             }
