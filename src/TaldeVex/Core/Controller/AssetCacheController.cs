@@ -106,7 +106,7 @@ namespace TaldeVex.Core.Controller
 					{
 						if ((this.TryGetAssetFromCache(uriString, out asset) == false))
 						{
-							asset = LoadAssetFromServer(uriString,assetType);
+							asset = new Asset(uriString,assetType,dataController.GetAssetFromServer(uriString));
 							if (asset != null && assetCache != null)
 							{
 								// The insert and the save share one lock, so the scheduled task
