@@ -135,13 +135,13 @@ namespace TaldeVex.Core.Controller
 					finalException = e;
 				}
 				
-				// While over the limit, an error is reported on every pull, but the loop keeps
-				// going.
+				// Once over the limit, an error is reported and polling stops.
 				if (errorCount > DataPullErrorsLimit) 
 				{
 					String errorString = "Question data data pull errors limit exceeded.";
 					ControllerRepository.GetCoreControllerInstance().SendError(errorString,true);
 					CoreLogger.LogError(this,errorString);
+					break;
 				}
 				
 				// If the question is flagged but its text is still empty, the next pull follows
