@@ -1358,6 +1358,11 @@ namespace  TaldeVex.Core.Controller {
 		public SynchStatus GetSyncStatus(BasketItemCacheId basketItemId)
 		{
 			BasketItem basketItem = GetBasketItem(basketItemId);
+			if (basketItem == null)
+			{
+				// A missing item has no local change waiting to be sent.
+				return SynchStatus.SYNCHED;
+			}
 			return basketItem.SynchStatus;
 		}
 		
