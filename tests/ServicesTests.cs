@@ -1,6 +1,7 @@
 // Settings, options, messages, analytics, utilities, storage and the built-in self-tests, from the start.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -61,6 +62,26 @@ public class ServicesTests
 		Assert.True(reset.ForceExit);
 		Assert.Equal(MessageType.INFO, reset.MessageType);
 		Assert.True(settings.SoundOn && settings.VibrateOn);
+	}
+
+	[Fact]
+	public void ConfigFractionsReadTheSameInARegionWithADecimalComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture, threads = CultureInfo.DefaultThreadCurrentCulture;
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			// The client status asks for a time sync, which must beat the shipped share of 0.5 of its calls before
+			// the next game starts.
+			App.Boot(config: "PlayerController.ClientSyncAPI=ClientStatus");
+			App.Until(() => App.Log().Any(l => l.Contains("Starting game")), "the next game after the time sync");
+			Assert.DoesNotContain(App.Log(), l => l.Contains("Server Time Sync Failed"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+			CultureInfo.DefaultThreadCurrentCulture = threads;
+		}
 	}
 
 	[Fact]

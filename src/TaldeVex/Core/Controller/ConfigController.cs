@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using TaldeVex.Core.Tools;
 using TaldeVex.Domain.Model;
@@ -108,9 +109,9 @@ namespace TaldeVex.Core.Controller
         {
             string value = GetConfigValueText(key);
             double ret;
-            // Parsing follows the current culture's separators, so the same text can give
-            // different numbers on devices with different region settings.
-            if (double.TryParse(value, out ret))
+            // Parsing uses the invariant culture's separators, so the same text gives the
+            // same number on devices with any region settings.
+            if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ret))
             {
                 return ret;
             }
