@@ -13,6 +13,7 @@ namespace TaldeVex.Core.Controller
         #region controllers
         private static CarouselController carouselController = null;
         private static ConfigController configController = null;
+        private static volatile bool configControllerReady = false;
         private static CoreController coreController = null;
         private static DataController dataController = null;
         private static GameController gameController = null;
@@ -59,7 +60,7 @@ namespace TaldeVex.Core.Controller
         /// <returns>The controller instance.</returns>
         public static ConfigController GetConfigControllerInstance()
         {
-            if (configController == null)
+            if (!configControllerReady)
             {
                 // One lock guards every lazily created controller, so creating one blocks creating
                 // any other. The lock is re-entrant for the same thread, which matters because
@@ -79,6 +80,7 @@ namespace TaldeVex.Core.Controller
                     // of building a second one.
                     configController = new ConfigController();
                     configController.Initialize();
+                    configControllerReady = true;
                 }
             }
             return configController;
