@@ -182,7 +182,7 @@ public class PaymentTests : IDisposable
 		Options();
 
 		Assert.Equal("SMS payment successful.", Alert(Script.eScriptCmd.ESC_PAY, (float)PaymentType.Sms));
-		Assert.Contains("sendSms 60006|PLAY|", App.NativeCalls);
+		Assert.Matches(@"sendSms 60006\|PLAY \d{6}\|", App.NativeCalls);
 		Assert.Equal(1, Requests("gameclient/getPaymentInfo.html"));
 		Assert.Equal(0, Requests("gameclient/pay.html"));
 	}

@@ -483,7 +483,7 @@ namespace TaldeVex.Core.Controller
                 {
                     smsInfo = new SmsInfo();
                     smsInfo.SmsKeyword = getPaymentInfoResponse.SmsKeyword;
-                    smsInfo.SmsMessageBody = getPaymentInfoResponse.SmsKeyword;
+                    smsInfo.SmsMessageBody = getPaymentInfoResponse.SmsMessageBody;
                     smsInfo.SmsShortCode = getPaymentInfoResponse.SmsShortCode;
                 }
                 // Non-SUCCESS codes are not thrown. They are mapped to a PaymentResponseState and
@@ -1092,7 +1092,7 @@ namespace TaldeVex.Core.Controller
         private BaseResponse InnerGetDataFromServer(String serverUrl, String queryString
             , Type type)
         {
-            CoreLogger.LogDebug(this, "GetDataFromServer using serverUrl [" + serverUrl + "] and queryString [" + queryString + "]");
+            CoreLogger.LogDebug(this, "GetDataFromServer using serverUrl [" + serverUrl + "] and queryString [" + GetAnalyticString(queryString, true) + "]");
             // The blackout check comes before any network work, so while a server-requested
             // blackout lasts, no request is sent and every call that goes through here fails at
             // once with a BlackoutException.
@@ -1114,7 +1114,7 @@ namespace TaldeVex.Core.Controller
             }
             try
             {
-                CoreLogger.LogDebug(this, "Trying to getdata from server using url [" + executeUrl + "]");
+                CoreLogger.LogDebug(this, "Trying to getdata from server using url [" + serverUrl + GetAnalyticString(queryString, true) + "]");
                 contentsOfTheFileDownloaded = HttpConnector.GetData(executeUrl, callRetriesCount, callTimeout, true);
                 if (String.IsNullOrEmpty(contentsOfTheFileDownloaded))
                 {
