@@ -129,9 +129,17 @@ namespace TaldeVex.Core.Controller {
             
             if (!gameInstanceIsLoaded) { // not cached
             	// A negative id, or either practice format, builds a local practice game. A null
-            	// format with a negative id yields the scheduled practice game.
+            	// format takes the practice format matching the id, else the scheduled one.
             	if (IsPracticeGame(gameInstanceId) || gameFormat == GameFormat.SymmetricPracticeGame || gameFormat == GameFormat.AsymmetricPracticeGame) {
-        			gameInstance = CreatePracticeGameInstance(gameFormat);
+            		GameFormat practiceFormat = gameFormat;
+            		if (practiceFormat == null && gameInstanceId != null) {
+            			if (gameInstanceId.Equals(ASYMMETRIC_PRACTICE_GAME_INSTANCE_ID)) {
+            				practiceFormat = GameFormat.AsymmetricPracticeGame;
+            			} else if (gameInstanceId.Equals(SYMMETRIC_PRACTICE_GAME_INSTANCE_ID)) {
+            				practiceFormat = GameFormat.SymmetricPracticeGame;
+            			}
+            		}
+        			gameInstance = CreatePracticeGameInstance(practiceFormat);
         		} else {
         			//Not cached, so we go to the network to download it...
             		PlayerController playerController = ControllerRepository.GetPlayerControllerInstance();
