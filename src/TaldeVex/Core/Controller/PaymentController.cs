@@ -297,11 +297,14 @@ namespace TaldeVex.Core.Controller
 			// Every Pay call blocks the calling thread for 800 ms before contacting the server.
 			Thread.Sleep(800);
 			GameInstance gameInstance = gameController.GetGameInstance(gameInstanceId);
+			if (gameInstance == null) {
+				return PaymentResponseState.CNoGameError;
+			}
 			PaymentInfo paymentInfo = null;
 			PaymentResponseState ret = PaymentResponseState.CSystemError;
 			try {
-				// If the game lookup returns null, this access throws NullReferenceException,
-				// which derives from SystemException and so escapes the catch blocks below.
+				// The game instance is known here, since an unknown one returns CNoGameError
+				// above.
 				ret = dataController.Pay(playerController.GetApplicationId(), gameInstance.GameGroupId, gameInstance.GameConfigId, 
 				                                gameInstance.GameInstanceId, paymentType, DEFAULT_NUMBER_OF_GAME_PAID, out paymentInfo);
 				if (ret == PaymentResponseState.Success) {
@@ -343,6 +346,9 @@ namespace TaldeVex.Core.Controller
 			}
 			
 			GameInstance gameInstance = gameController.GetGameInstance(gameInstanceId);
+			if (gameInstance == null) {
+				return PaymentResponseState.CNoGameError;
+			}
 			PaymentInfo paymentInfo = null;
 			PaymentResponseState ret = PaymentResponseState.CSystemError;
 			try {
