@@ -525,7 +525,13 @@ namespace TaldeVex.Core.Controller
 				// Both follow-up syncs run on their own threads, so the return value reflects only
 				// the registration call.
 				new Thread(delegate() {
-					ReSyncWithServer();
+					try {
+						ReSyncWithServer();
+					} catch (UpdateException e) {
+						CoreLogger.LogError (this, "Resync after registration stopped by a client update: " + e);
+					} catch (BlackoutException e) {
+						CoreLogger.LogError (this, "Resync after registration stopped by a blackout: " + e);
+					}
 				}).Start();
 				new Thread(delegate() {
 					ControllerRepository.GetBasketControllerInstance().SynchBasket();
