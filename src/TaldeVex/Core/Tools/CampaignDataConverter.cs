@@ -604,8 +604,11 @@ namespace TaldeVex.Core.Tools
             if (xmlBasketItem.Content != null)
             {
                 basketItem.Content = ParseContent(xmlBasketItem.Content, url);
-                basketItemCacheId.ContentId = basketItem.Content.Id;
-                basketItemCacheId.MultipleAllowed = basketItem.Content.AllowMultiple;
+                if (basketItem.Content != null)
+                {
+                    basketItemCacheId.ContentId = basketItem.Content.Id;
+                    basketItemCacheId.MultipleAllowed = basketItem.Content.AllowMultiple;
+                }
             }
             // Keep this after the content block, so that the stored id already carries ContentId
             // and MultipleAllowed when it becomes the map key in ParseBasketSynch.
@@ -637,10 +640,13 @@ namespace TaldeVex.Core.Tools
                 Coupon coupon = new Coupon();
                 coupon.CouponCode = xmlBasketItem.Details.CouponCode;
                 coupon.RedeemStatus = ParseRedeemStatus(xmlBasketItem.Details.CouponStatus);
-                // Format and flow are read from the parsed content. A coupon item therefore
-                // depends on the content block above having run and produced a Content.
-                coupon.RepresentationFormat = basketItem.Content.RepresentationFormat;
-                coupon.RedemptionFlow = basketItem.Content.CouponRedemptionFlow;
+                // Format and flow are read from the parsed content when the content block above
+                // produced one. Otherwise they keep the Coupon defaults.
+                if (basketItem.Content != null)
+                {
+                    coupon.RepresentationFormat = basketItem.Content.RepresentationFormat;
+                    coupon.RedemptionFlow = basketItem.Content.CouponRedemptionFlow;
+                }
                 basketItem.Coupon = coupon;
             }
 
