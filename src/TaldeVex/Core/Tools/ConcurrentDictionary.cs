@@ -138,7 +138,7 @@ namespace TaldeVex.Core.Tools
 		public new IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator ()
 		{
 			lock (_objectLock) {
-				return (IEnumerator<KeyValuePair<TKey, TValue>>)base.GetEnumerator ();
+				return new List<KeyValuePair<TKey, TValue>> (this).GetEnumerator ();
 			}
 		}
 		
