@@ -171,5 +171,8 @@ public class ScriptTests
 		try { Assert.Throws<ServerErrorException>(() => HttpConnector.GetData(url, 1, 2000, true)); }
 		finally { Backend.BackendServer.FailCalls = false; }
 		Assert.Throws<ServerErrorException>(() => HttpConnector.GetData("http://127.0.0.1:1/x", 1, 2000, true));
+		// A server that holds its answer past the timeout: the call gives up instead of waiting on.
+		Backend.BackendServer.CampaignsDelay = 3000;
+		Assert.Throws<ServerTimeoutException>(() => HttpConnector.GetData(Backend.BackendServer.BaseUrl + "/campaign/getCampaignsUpdate/x", 1, 500, true));
 	}
 }

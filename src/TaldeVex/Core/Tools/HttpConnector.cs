@@ -32,7 +32,8 @@ namespace TaldeVex.Core.Tools
 				request 								= new Request("GET", url);
        			request.AddHeader("Accept", "application/xml");
 				request.Send ();
-				// Polls the request until it either reports an exception or reaches Done.
+				DateTime deadline						= DateTime.UtcNow.AddMilliseconds(timeout);
+				// Polls the request until it either reports an exception, reaches Done or runs out of time.
 				while(true)
 				{
 					if (request.exception != null)
@@ -53,6 +54,12 @@ namespace TaldeVex.Core.Tools
 					else if (request.state == RequestState.Done)
 					{
 						break;	
+					}
+					else if (timeout > 0 && DateTime.UtcNow >= deadline)
+					{
+						retries--;
+						CoreLogger.LogWarning(LOG_CLASSNAME, "Timed out on url [" + url + "] Retries left=" + retries);
+						break;
 					}
 				}
 				
