@@ -23,7 +23,7 @@ namespace TaldeVex.Core.Tools
 		{
 			foreach (var pS in S.GetType().GetProperties ()) {
 				foreach (var pT in T.GetType().GetProperties ()) {
-					if (pT.Name != pS.Name)
+					if (pT.Name != pS.Name || pT.GetSetMethod () == null)
 						continue;
 					pT.GetSetMethod ().Invoke (T, new object[]{ pS.GetGetMethod ().Invoke (S, null) });
 				}
