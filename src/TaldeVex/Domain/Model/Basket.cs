@@ -108,9 +108,10 @@ namespace TaldeVex.Domain.Model
                 if (addedOrUpdated && basketItem.BasketItemStatus != BasketItemStatus.DELETED)
                 {
                     // Prepending keeps newest-first order only when this item is the newest. An id
-                    // already in the list is not removed first.
+                    // already in the list is removed first.
                     if (ordered)
                     {
+                        nonDeletedBasketItemIds.Remove(basketItem.BasketItemId);
                         nonDeletedBasketItemIds.Insert(0, basketItem.BasketItemId);
                     }
                     else
