@@ -148,12 +148,12 @@ namespace TaldeVex.Domain.Model
         }
 
         /// <summary>
-        /// Combines only the trigger type and the cue id, and a null cue id contributes 0.
+        /// Returns the same value for every trigger, because two triggers can be equal by id alone
+        /// or by cue id and type alone, so no field can safely contribute.
         /// </summary>
         public override int GetHashCode ()
         {
-            return triggerType.GetHashCode () ^
-                ((triggerCueId != null) ? triggerCueId.GetHashCode () : 0);
+            return 0;
         }
 
         #region ISerializable implementation
