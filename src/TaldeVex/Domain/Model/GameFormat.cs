@@ -35,7 +35,8 @@ namespace TaldeVex.Domain.Model
 		{
             gameType = (GameType)info.GetValue("gameType", typeof(int));
             gameMode = (GameMode)info.GetValue("gameMode", typeof(int));
-            gameCategory = (GameCategory?)info.GetValue("gameCategory", typeof(GameCategory?));
+            object category = info.GetValue("gameCategory", typeof(object));
+            gameCategory = category == null ? (GameCategory?)null : (GameCategory)Convert.ToInt32(category);
         }
 
         /// <summary>
