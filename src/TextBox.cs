@@ -416,7 +416,7 @@ public class TextBox : MonoBehaviour
 			        tmpStr = tmpStr + word;
 		        }
 				
-				lastSpaceIdx += word.Length + 1;
+				lastSpaceIdx += words[c].Length + 1;
 			}
 			
 			//add the remaining text
