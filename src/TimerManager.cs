@@ -117,7 +117,7 @@ public class TimerManager : MonoBehaviour
 	private void UpdateTimerDisplay(float time)
 	{
 		// Scales to a 0..1 fraction of the duration: 3 s of 10 s gives 0.3.
-		time /= timeDuration;
+		time = timeDuration > 0 ? time / timeDuration : 0;
 		
 		if (segmentVersion)
 		{

@@ -80,6 +80,8 @@ public class GamesTests
 	public void PracticeGameFromTheShippedXmlIsPlayedThroughTheAnswerButtonsAndJudgedOnTheDevice()
 	{
 		GameManager gm = Boot();
+		// Before any question has set a duration, the quiz overlay's timer bars stand at empty.
+		Assert.Equal(0.5f - 1 / 2.15f, LocalGlobal.quizOverlayManager.timer.leftBar.renderer.material.mainTextureOffset.x, 4);
 		Assert.True(UnityHost.SendMessage("BackendCOM", "StartPracticeGame", null));
 		App.Until(() => App.Ran("GameIntro") && App.Ran("GameDefault"), "the practice game's intro and default script");
 		GameCommand gc = Global.backendCOM.gameCommandPractice;
