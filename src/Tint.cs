@@ -133,9 +133,12 @@ public class Tint : MonoBehaviour
 			{
 				tinting = false;
 				finished = true;
-		        // The component disables itself when a tint ends; TintColour and TintAlpha enable
-		        // it again.
-		        enabled = false;
+		        // The component disables itself when a tint ends, unless a tint animation is
+		        // running; TintColour and TintAlpha enable it again.
+		        if (tintAnimMode == eTintAnimMode.ETAM_NONE)
+		        {
+		            enabled = false;
+		        }
 			}
 
 	  		UpdateColour(finished);
