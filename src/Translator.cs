@@ -113,8 +113,8 @@ public class Translator : MonoBehaviour
 
     public void SetTranslateCmd(Vector3 targetPos, Quaternion targetRot, float duration, bool smooth)
     {
-        // Always eases with ESMOOTH_FULL.
-        SetTranslateCmd(targetPos, targetRot, duration, eSmooth.ESMOOTH_FULL);
+        // Eases with ESMOOTH_FULL when smooth is set, otherwise moves linearly.
+        SetTranslateCmd(targetPos, targetRot, duration, smooth ? eSmooth.ESMOOTH_FULL : eSmooth.ESMOOTH_OFF);
     }
 	
 	public void SetTranslateCmd(Vector3 targetPos, Quaternion targetRot, float duration, eSmooth smoothMode)
