@@ -452,6 +452,6 @@ public class TriggerManager : MonoBehaviour
 
 	private void SubmitCouponRequest(BasketItemCacheId basketId)
 	{
-		couponRequest = COMRepository.GetBasketCOMInstance().RequestDeliverCoupon(Global.basketManager.activeBasketId);
+		couponRequest = COMRepository.GetBasketCOMInstance().RequestDeliverCoupon(basketId);
 	}
 }
