@@ -83,7 +83,7 @@ public class WordWrapTest : MonoBehaviour
 				string remaining = word;
 				// With width 4, "abcdefghij" gives "abcd" and "efgh", and "ij" stays as the
 				// current line.
-				while( remaining.Length > lineWidth )
+				while( lineWidth > 0 && remaining.Length > lineWidth )
 				{
 					wrapped += currentLine + remaining.Substring( 0, lineWidth ) + "\n";
 					currentLine = string.Empty;
