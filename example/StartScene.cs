@@ -30,7 +30,7 @@ public static class StartScene
 		// The AR camera, off until the AR view opens (the OpenAR node, as a scene button would run it).
 		GameObject ar = new GameObject("ARCamera");
 		ar.SetActive(false);
-		ar.AddComponent<QCARBehaviour>(); ar.AddComponent<VuphoriaEventListener>(); ar.AddComponent<CloudRecoBehaviour>(); ar.AddComponent<VuphoriaCloudEventListener>();
+		ar.AddComponent<QCARBehaviour>(); ar.AddComponent<VuforiaEventListener>(); ar.AddComponent<CloudRecoBehaviour>(); ar.AddComponent<VuforiaCloudEventListener>();
 		UnityHost.Frame();
 
 		Boot = Node(Script.eScriptCmd.ESC_NULL, "Boot", null);

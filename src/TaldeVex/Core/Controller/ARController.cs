@@ -277,8 +277,8 @@ namespace TaldeVex.Core.Controller
 			CoreLogger.LogInfo (this, "OnEvent");
 			// Null events and events of any other type are ignored.
 			if (actualEvent == null) {
-			} else if (actualEvent is VuphoriaEvent) {
-				VuphoriaEvent vuforiaEvent = (VuphoriaEvent)actualEvent;
+			} else if (actualEvent is VuforiaEvent) {
+				VuforiaEvent vuforiaEvent = (VuforiaEvent)actualEvent;
 				TriggerEvent triggerEvent = new TriggerEvent ();
 				triggerEvent.TriggerTimeStamp = vuforiaEvent.Timestamp;
 				triggerEvent.ActualEvent = actualEvent;

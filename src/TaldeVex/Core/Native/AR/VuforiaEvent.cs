@@ -11,12 +11,12 @@ namespace TaldeVex.Core.Native.AR
   /// <summary>
   /// This is a plain holder; until set, the id is null and the timestamp is DateTime.MinValue.
   /// </summary>
-  public class VuphoriaEvent : IEvent
+  public class VuforiaEvent : IEvent
     {		
 		private string uniqueId;
 		private DateTime timestamp;
 		
-		public VuphoriaEvent ()
+		public VuforiaEvent ()
 		{
 		}
 		

@@ -10,7 +10,7 @@ namespace TaldeVex.Core.Native.AR
 	/// A custom handler that implements the ITrackerEventHandler interface.
     /// For loading the data sets.
 	/// </summary>
-	public class VuphoriaEventListener : MonoBehaviour, ITrackerEventHandler, ITrackableEventHandler
+	public class VuforiaEventListener : MonoBehaviour, ITrackerEventHandler, ITrackableEventHandler
 	{
         #region PRIVATE_MEMBERS
 
@@ -29,7 +29,7 @@ namespace TaldeVex.Core.Native.AR
 
         void Start()
 		{
-			CoreLogger.LogInfo(this,"VuphoriaEventListener Start");
+			CoreLogger.LogInfo(this,"VuforiaEventListener Start");
 				
 			// This must be on the same GameObject as QCARBehaviour, or OnInitialized is never
 			// called.
@@ -63,7 +63,7 @@ namespace TaldeVex.Core.Native.AR
 
 		public void OnInitialized()
 		{
-			CoreLogger.LogInfo(this,"VuphoriaEventListener OnInitialized");
+			CoreLogger.LogInfo(this,"VuforiaEventListener OnInitialized");
 			Init();
 		}
 
@@ -133,7 +133,7 @@ namespace TaldeVex.Core.Native.AR
 				foreach (TrackableBehaviour tb in sm.GetTrackableBehaviours()){
 					if (tb.CurrentStatus == TrackableBehaviour.Status.DETECTED || tb.CurrentStatus == TrackableBehaviour.Status.TRACKED)
 					{
-						VuphoriaEvent theEvent = new VuphoriaEvent();
+						VuforiaEvent theEvent = new VuforiaEvent();
 						theEvent.UniqueIdentifier = tb.TrackableName;
 						theEvent.Timestamp = System.DateTime.Now;
 						aRController.OnEvent(theEvent);
@@ -151,7 +151,7 @@ namespace TaldeVex.Core.Native.AR
 		{
 			Debug.Log ("Inside loadDataSets");
 			
-			CoreLogger.LogInfo (this,"Vuphoria: loadDataSets");
+			CoreLogger.LogInfo (this,"Vuforia: loadDataSets");
 			
 			// The image tracker is created if none exists yet.
 			if (TrackerManager.Instance.GetTracker(Tracker.Type.IMAGE_TRACKER) == null){
@@ -198,16 +198,16 @@ namespace TaldeVex.Core.Native.AR
 			}
 			if (datasetsRequired != null && datasetsRequired.Count > 0)
 			{
-				CoreLogger.LogInfo(this, "Vuphoria: dataSets available");
+				CoreLogger.LogInfo(this, "Vuforia: dataSets available");
 
 				string dataSetPath;
 				foreach (string ds in datasetsRequired){
-					CoreLogger.LogInfo (this,"Vuphoria: dataSet= "+ds);
+					CoreLogger.LogInfo (this,"Vuforia: dataSet= "+ds);
 					// Empty names are skipped, and a missing dataset file is skipped without a log
 					// entry.
 					if (!string.IsNullOrEmpty(ds)){
 						dataSetPath = storageController.GetStoragePath (ds);
-						CoreLogger.LogInfo (this,"Vuphoria: dataSetPath= "+dataSetPath);
+						CoreLogger.LogInfo (this,"Vuforia: dataSetPath= "+dataSetPath);
 						
 						// With absolute storage, the path from the storage controller is used as
 						// the full path.

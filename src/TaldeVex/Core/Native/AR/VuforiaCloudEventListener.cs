@@ -5,12 +5,12 @@ using TaldeVex.Core.Controller;
 
 namespace TaldeVex.Core.Native.AR
 {
-  public class VuphoriaCloudEventListener : MonoBehaviour, ICloudRecoEventHandler
+  public class VuforiaCloudEventListener : MonoBehaviour, ICloudRecoEventHandler
     {
         // Use this for initialization
         void Start()
         {
-            Debug.Log("VuphoriaCloudEventListener:Start");
+            Debug.Log("VuforiaCloudEventListener:Start");
             // This must sit on the same GameObject as CloudRecoBehaviour.
             CloudRecoBehaviour cloudRecoBehaviour = GetComponent<CloudRecoBehaviour>();
 
@@ -26,30 +26,30 @@ namespace TaldeVex.Core.Native.AR
 
         public void OnInitialized()
         {
-            Debug.Log("VuphoriaCloudEventListener:OnInitialized");
+            Debug.Log("VuforiaCloudEventListener:OnInitialized");
         }
         
         public void OnInitError(TargetFinder.InitState initError)
         {
-            Debug.Log("VuphoriaCloudEventListener:OnInitError" + initError);
+            Debug.Log("VuforiaCloudEventListener:OnInitError" + initError);
         }
         
         public void OnUpdateError(TargetFinder.UpdateState updateError)
         {
-            Debug.Log("VuphoriaCloudEventListener:OnUpdateError" + updateError);
+            Debug.Log("VuforiaCloudEventListener:OnUpdateError" + updateError);
         }
         
         public void OnStateChanged(bool scanning)
         {
-            Debug.Log("VuphoriaCloudEventListener:OnStateChanged" + scanning);
+            Debug.Log("VuforiaCloudEventListener:OnStateChanged" + scanning);
         }
 
         public void OnNewSearchResult(TargetFinder.TargetSearchResult targetSearchResult)
         {
-            Debug.Log("VuphoriaCloudEventListener:OnNewSearchResult");
+            Debug.Log("VuforiaCloudEventListener:OnNewSearchResult");
 
             // Send a message to the AR controller that a cloud image target was received.
-            VuphoriaEvent theEvent = new VuphoriaEvent();
+            VuforiaEvent theEvent = new VuforiaEvent();
             // Cloud results are keyed by UniqueTargetId, while local targets use the trackable
             // name, so both reach the AR controller as the same event type.
             theEvent.UniqueIdentifier = targetSearchResult.UniqueTargetId;
