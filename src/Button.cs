@@ -230,23 +230,23 @@ public class Button : MonoBehaviour
 				{
 					// A hidden ShowSystem or an active tint blocks input while over still reports
 					// true.
-					bool override1 = false;
+					bool inputBlocked = false;
 					over = true;
 					if (GetComponent<ShowSystem>() != null)
 					{
 						if (GetComponent<ShowSystem>().Showing == false)
 						{
-							override1 = true;
+							inputBlocked = true;
 						}
 					}
 					if ( (GetComponent<Tint>() != null) && (GetComponent<Tint>().enabled == true) )
 					{
 						if (GetComponent<Tint>().Tinting == true)
 						{
-							override1 = true;
+							inputBlocked = true;
 						}
 					}
-					if (override1 == false)
+					if (inputBlocked == false)
 					{
 						pressed = Global.controlCOM.inputScreenPressed;
 						if (Global.controlCOM.inputScreenPressed)

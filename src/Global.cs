@@ -127,11 +127,11 @@ public static class Global {
 		obj.renderer.enabled = show;
 		
 		Renderer[] renderers = obj.GetComponentsInChildren<Renderer>();
-		foreach( Renderer i in renderers)
+		foreach( Renderer childRenderer in renderers)
 		{
-			if (i != obj.renderer)
+			if (childRenderer != obj.renderer)
 			{
-				ShowRendererAndChildren(i.gameObject, show);
+				ShowRendererAndChildren(childRenderer.gameObject, show);
 			}
 		}		
 	}

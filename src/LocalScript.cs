@@ -453,11 +453,11 @@ public static class LocalScript
 					// Answer index 0, 1 or 2 maps to "A", "B" or "C" (for example, 1 gives "B"). A
 					// negative index means no answer, which leaves the label empty and posts all
 					// three flags as false.
-					String ls = "";
-					String str = "ABC";
+					String buttonLabel = "";
+					String answerLetters = "ABC";
 					if (Global.questionManager.GetAnswer() >= 0)
-					ls = ""+str[Global.questionManager.GetAnswer()];
-					COMRepository.GetAnalyticsCOMInstance().SendAnswerEvent(ls, Global.backendCOM.gameCommand.GameInstanceId, Global.currQuestionCommand.QuestionSequenceNumber, Global.questionManager.GetAnswer());
+					buttonLabel = ""+answerLetters[Global.questionManager.GetAnswer()];
+					COMRepository.GetAnalyticsCOMInstance().SendAnswerEvent(buttonLabel, Global.backendCOM.gameCommand.GameInstanceId, Global.currQuestionCommand.QuestionSequenceNumber, Global.questionManager.GetAnswer());
 					((MultichoiceQuestionCommand)Global.currQuestionCommand).PostAnswer(Global.questionManager.GetAnswer() == 0, Global.questionManager.GetAnswer() == 1, Global.questionManager.GetAnswer() == 2);
 				}
                 break;
@@ -480,16 +480,16 @@ public static class LocalScript
             case eLocalScriptCmd.ELSC_STATESTARTQUESTIONRESULT:
 				// A null CheckSuccess only logs an error; no buttons change and no analytics are
 				// sent.
-				bool r = false;
+				bool correct = false;
 
 				LocalGlobal.quizOverlayManager.SetTimer(TimerManager.eTimerMode.ETM_EMPTY_OFF);
 
 				if (Global.gameManager.GetCurrentQuestion().CheckSuccess != null)
 				{
-					r = Global.gameManager.GetCurrentQuestion().CheckSuccess.Value;					
-					LocalGlobal.quizOverlayManager.SetInfoText(r ? "#QUIZ_CORRECT" : "#QUIZ_WRONG");
+					correct = Global.gameManager.GetCurrentQuestion().CheckSuccess.Value;					
+					LocalGlobal.quizOverlayManager.SetInfoText(correct ? "#QUIZ_CORRECT" : "#QUIZ_WRONG");
 
-					if(r)
+					if(correct)
 					{						
 						LocalGlobal.quizOverlayManager.SetButtonState(Global.gameManager.GetCurrentQuestion().CorrectAnswer.CorrectAnswerIndex,(int)AnswerButtonLogic.eStates.EST_CORRECT);
 					}
@@ -500,7 +500,7 @@ public static class LocalScript
 						LocalGlobal.quizOverlayManager.SetButtonState(Global.questionManager.GetAnswer(),(int)AnswerButtonLogic.eStates.EST_WRONG);
 						LocalGlobal.quizOverlayManager.SetButtonState(Global.gameManager.GetCurrentQuestion().CorrectAnswer.CorrectAnswerIndex,(int)AnswerButtonLogic.eStates.EST_WRONG_SHOW_CORRECT);
 					}
-					COMRepository.GetAnalyticsCOMInstance().SendCheckSuccessEvent(Global.backendCOM.gameCommand.GameInstanceId, Global.currQuestionCommand.QuestionSequenceNumber, Global.questionManager.GetAnswer(), r);
+					COMRepository.GetAnalyticsCOMInstance().SendCheckSuccessEvent(Global.backendCOM.gameCommand.GameInstanceId, Global.currQuestionCommand.QuestionSequenceNumber, Global.questionManager.GetAnswer(), correct);
 				}
 				else
 				{

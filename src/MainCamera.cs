@@ -10,12 +10,12 @@ public class MainCamera : MonoBehaviour
 	void Awake()
 	{
 		//Destroy the default one
-		Camera next = Global.mainCamera;
+		Camera previousCamera = Global.mainCamera;
         Global.mainCamera = GetComponent<Camera>();
 		
 		// Only the previous Camera component is destroyed, not its GameObject.
-		if (next != null)
-			Destroy (next);
+		if (previousCamera != null)
+			Destroy (previousCamera);
 
         if (Global.hudCamera)
         {

@@ -28,12 +28,12 @@ public class Prime31AndroidLocalNotificationTest : MonoBehaviour
 	{
 		if (GUI.Button( new Rect( 10, 100, 400, 100 ), "Test Notification" ))
 		{
-			this.Do();
+			this.ScheduleTestNotification();
 		}
 	}
 	
 	
-	private void Do()
+	private void ScheduleTestNotification()
 	{
 		EtceteraAndroid.scheduleNotification( 10, "TestTitle", "TestDesc", "", "" );
 	}

@@ -57,12 +57,12 @@ public class Scaler : MonoBehaviour {
         {
             // Initialisation waits while a TextBox on this object has not initialised, so the base
             // scale is read only after the TextBox has set it.
-            bool attempt = false;
+            bool waitForTextBox = false;
             if (GetComponent<TextBox>() && GetComponent<TextBox>().Initialised == false)
             {
-                attempt = true;
+                waitForTextBox = true;
             }
-            if(attempt == false)
+            if(waitForTextBox == false)
             {
                 baseWorkScale = gameObject.transform.localScale;
 

@@ -1093,13 +1093,13 @@ public class Script:MonoBehaviour
 			{
 				// Becomes true once any object differs from varBool[0]. The children run only when
 				// every object's activeSelf equals varBool[0], and at once if varObj is empty.
-				bool alldone = false;
+				bool anyDiffers = false;
 				foreach(GameObject o in varObj) {
 					if(o.activeSelf != varBool[0]) {
-						alldone = true;
+						anyDiffers = true;
 					}
 				}
-				if(!alldone) {
+				if(!anyDiffers) {
 					RunChildren();
 					gameObject.GetComponent<Script>().enabled=false;
 				}

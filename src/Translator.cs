@@ -191,14 +191,14 @@ public class Translator : MonoBehaviour
 	{
         if (initialised == false)
         {
-            bool attempt = false;
+            bool waitForPercentagePosition = false;
             // Capturing the base pose waits until any PercentagePosition on this object has
             // initialised, so the laid-out position is recorded.
             if(GetComponent<PercentagePosition>() != null && GetComponent<PercentagePosition>().Initialised == false)
             {
-                attempt = true;
+                waitForPercentagePosition = true;
             }
-            if(attempt == false)
+            if(waitForPercentagePosition == false)
             {
                 basePosition = transform.position;
                 baseLocalPosition = transform.localPosition;

@@ -178,7 +178,7 @@ namespace TaldeVex.Core.Controller
 					string key = GetFileName (urlString, XML_EXTENSION_TEXT);
 					// List.Remove drops one occurrence, so a trigger registered twice still leaves
 					// one entry behind.
-					bool aMaybeXZero = vuforiaDataSets.Remove (key);
+					bool removed = vuforiaDataSets.Remove (key);
 					//Also remove the raw file from storage
 					storageController.RemoveValue (key);
 					key = key.Replace (XML_EXTENSION_TEXT, DAT_EXTENSION_TEXT);
@@ -186,7 +186,7 @@ namespace TaldeVex.Core.Controller
 					vuforiaDataSetUpdated = true;
 					// Reports only whether the list held the key. The stored files are removed and
 					// the flag is raised either way.
-					return aMaybeXZero;
+					return removed;
 				}
 			default:
 				CoreLogger.LogWarning (this, "Trigger type not supported.");

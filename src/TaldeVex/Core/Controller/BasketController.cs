@@ -833,12 +833,12 @@ namespace  TaldeVex.Core.Controller {
 				// The prize code has the form "total" or "total[q1,q2,...]". For "2[1,3]": total
 				// is 2, and the text between the brackets is "1,3", cut by dropping the trailing
 				// character. It unlocks when both questions 1 and 3 were answered correctly.
-				int commaIndex = prizeCode.IndexOf('[');
+				int bracketIndex = prizeCode.IndexOf('[');
 				string subSetCorrectStr = null;
-				if (commaIndex > -1)
+				if (bracketIndex > -1)
 				{
-					totalCorrectAnswerSubSet = Int32.Parse(prizeCode.Substring(0, commaIndex).Trim());
-					subSetCorrectStr = prizeCode.Substring(commaIndex + 1, prizeCode.Length - 2 - commaIndex).Trim();
+					totalCorrectAnswerSubSet = Int32.Parse(prizeCode.Substring(0, bracketIndex).Trim());
+					subSetCorrectStr = prizeCode.Substring(bracketIndex + 1, prizeCode.Length - 2 - bracketIndex).Trim();
 				}
 				else
 				{
@@ -918,7 +918,7 @@ namespace  TaldeVex.Core.Controller {
 				return null;
 			}
 			BasketItem basketItem = null;
-			List<BasketItemCacheId> basketItemCacheId = null;
+			List<BasketItemCacheId> basketItemCacheIds = null;
 			bool status = false;
 			List<IContent> contents = new List<IContent>();
             List<bool> statuses = new List<bool>();
@@ -927,11 +927,11 @@ namespace  TaldeVex.Core.Controller {
 				status = UnlockBasketItem(content, trigger, triggerTime, out basketItem);
 				if (status && basketItem != null)
 				{
-					if (basketItemCacheId == null)
+					if (basketItemCacheIds == null)
 					{
-						basketItemCacheId = new List<BasketItemCacheId>();
+						basketItemCacheIds = new List<BasketItemCacheId>();
 					}
-					basketItemCacheId.Add(basketItem.BasketItemId);
+					basketItemCacheIds.Add(basketItem.BasketItemId);
 				}
 				// For an ALWAYS trigger, content that allows only one copy and is already in the
 				// basket is skipped silently, with no popup.
@@ -960,13 +960,13 @@ namespace  TaldeVex.Core.Controller {
 				}
 			}
 			// Save and report only when something was newly added.
-			if (basketItemCacheId != null)
+			if (basketItemCacheIds != null)
 			{
-	    		BasketCommand basketCommand = new BasketCommand(this, true, true, basketItemCacheId);
+	    		BasketCommand basketCommand = new BasketCommand(this, true, true, basketItemCacheIds);
 	    		commandListener.Process(basketCommand);
 	    		PersistBasket();
 			}
-			return basketItemCacheId; 
+			return basketItemCacheIds; 
 		}
 		
 		private bool UnlockBasketItem(Content content, CampaignTrigger trigger, DateTime triggerTime, 

@@ -40,10 +40,10 @@ namespace TaldeVex.Core.Controller {
 
         private int campaignResynchInterval = 3600000; //in milliseconds
         /// <summary>
-        /// _padLock serializes SynchCampaigns and the filtering after activation, and _padLock1 serializes trigger registration.
+        /// _padLock serializes SynchCampaigns and the filtering after activation, and _triggersPadLock serializes trigger registration.
         /// </summary>
         private object _padLock = new object();
-        private object _padLock1 = new object();
+        private object _triggersPadLock = new object();
         private ContentsController contentsController;
         private StorageController storageController;
         private ScheduleController scheduleController;
@@ -435,7 +435,7 @@ namespace TaldeVex.Core.Controller {
         private void RegisterTriggersForCampaignsList(List<Campaign> campaigns) {
             // This lock serializes registration only. The isTriggersRegistered checks made by
             // callers happen outside it.
-            lock (_padLock1) {
+            lock (_triggersPadLock) {
                 if (campaigns == null || campaigns.Count == 0) {
                     return;
                 }

@@ -187,7 +187,7 @@ namespace TaldeVex.Core.Controller
 		{
             GameController gameController = ControllerRepository.GetGameControllerInstance();
             GameInstance gameInstance = null;
-            ApplicationException gete = null;
+            ApplicationException gameException = null;
             bool practice = gameController.IsPracticeGame(gameInstanceId);
             CoreLogger.LogDebug(this, "InitGameInner [practice=" + practice + "]");
             // first try to attempt to download next game instance
@@ -210,8 +210,8 @@ namespace TaldeVex.Core.Controller
 			}
             catch (ApplicationException e)
             {
-                gete = e;
-                String errorMessage = "Could not download next game. Error: " + gete;
+                gameException = e;
+                String errorMessage = "Could not download next game. Error: " + gameException;
                 CoreLogger.LogError(this, errorMessage, e);
 			}
 
@@ -221,7 +221,7 @@ namespace TaldeVex.Core.Controller
             {
                 // No game available
                 GameCommand gameCommand = new GameCommand(gameController, null, ControllerRepository.GetCampaignsControllerInstance());
-                gameCommand.Exception = gete;
+                gameCommand.Exception = gameException;
                 CoreLogger.LogInfo(this, "GameCommand dispatched [gameInstanceId=" + gameInstanceId + "]: " + gameCommand);
                 commandListener.Process(gameCommand);
                 return;
@@ -232,7 +232,7 @@ namespace TaldeVex.Core.Controller
         {
             GameController gameController = ControllerRepository.GetGameControllerInstance();
             ScheduleController scheduleController = ControllerRepository.GetScheduleControllerInstance();
-            ApplicationException gete = null;
+            ApplicationException gameException = null;
             bool practice = false;
             if (gameInstance != null)
             {
@@ -275,7 +275,7 @@ namespace TaldeVex.Core.Controller
                 }
 
                 GameCommand gameCommand = new GameCommand(gameController, gameInstance.GameInstanceId, ControllerRepository.GetCampaignsControllerInstance());
-                gameCommand.Exception = gete;
+                gameCommand.Exception = gameException;
                 CoreLogger.LogInfo(this, "GameCommand dispatched [gameInstanceId=" + gameInstance.GameInstanceId + "]: " + gameCommand);
                 // The GameCommand is dispatched before the start task is scheduled, so the
                 // listener knows about the game before any question command arrives.
@@ -382,7 +382,7 @@ namespace TaldeVex.Core.Controller
         {
             GameController gameController = ControllerRepository.GetGameControllerInstance();
             GameInstance gameInstance = null;
-            ApplicationException gete = null;
+            ApplicationException gameException = null;
             String errorMessage;
             try
             {
@@ -390,8 +390,8 @@ namespace TaldeVex.Core.Controller
             }
             catch (ApplicationException e)
             {
-                gete = e;
-                errorMessage = "Could not download next game. Error: " + gete;
+                gameException = e;
+                errorMessage = "Could not download next game. Error: " + gameException;
                 CoreLogger.LogError(this, errorMessage, e);
             }
 
@@ -402,14 +402,14 @@ namespace TaldeVex.Core.Controller
                 errorMessage = "Could not download game";
                 // A null instance always reports NoGameException, which replaces any exception
                 // caught during the download.
-                gete = new NoGameException(errorMessage);
-                CoreLogger.LogError(this, errorMessage, gete);
+                gameException = new NoGameException(errorMessage);
+                CoreLogger.LogError(this, errorMessage, gameException);
             }
             else if (gameInstance.GameType != GameType.ONDEMAND)
             {
                 errorMessage = "Illegal game type exception. Expected Ondemand Game. Found Game Type [" + gameInstance.GameType + "]";
-                gete = new GameFormatException(errorMessage);
-                CoreLogger.LogError(this, errorMessage, gete);
+                gameException = new GameFormatException(errorMessage);
+                CoreLogger.LogError(this, errorMessage, gameException);
             }
             else
             {
@@ -449,7 +449,7 @@ namespace TaldeVex.Core.Controller
                 {
                     gameCommand = new GameCommand(gameController, null, ControllerRepository.GetCampaignsControllerInstance());
                 }
-                gameCommand.Exception = gete;
+                gameCommand.Exception = gameException;
                 commandListener.Process(gameCommand);
             }
         }

@@ -176,8 +176,8 @@ namespace TaldeVex.Core.Controller
 		public void InitMigrationProcess ()
 		{
 			CoreLogger.LogInfo (this, "Initializing the Migration Process");
-			Boolean? enableMigration = false;
-			if (enableMigration != null && !enableMigration.Value) {
+			Boolean? skipMigration = false;
+			if (skipMigration != null && !skipMigration.Value) {
 				MigrationManager instance = MigrationManager.GetInstance ();
 				String playerData = instance.GetUnlockedAssets ();
 				playerController.MigrationData = playerData;

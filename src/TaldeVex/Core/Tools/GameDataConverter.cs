@@ -541,24 +541,24 @@ namespace TaldeVex.Core.Tools
 			StringBuilder playersAnswer = new StringBuilder();
 
             // True once an index has been appended, so each later index is prefixed with a comma.
-            bool firstAnswer = false;
+            bool answerAppended = false;
 			if (answer.Answer1Correct)
 			{
 				playersAnswer.Append("0");
-				firstAnswer = true;
+				answerAppended = true;
 			}
 			if (answer.Answer2Correct)
 			{
-				if (firstAnswer)
+				if (answerAppended)
 				{
 					playersAnswer.Append(",");
 				}
 				playersAnswer.Append("1");
-				firstAnswer = true;
+				answerAppended = true;
 			}
 			if (answer.Answer3Correct)
 			{
-				if (firstAnswer)
+				if (answerAppended)
 				{
 					playersAnswer.Append(",");
 				}

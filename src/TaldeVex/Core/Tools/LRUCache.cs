@@ -131,11 +131,11 @@ namespace TaldeVex.Core.Tools
 
 				while (lruList.Count + 1 > maxSize)
 				{
-					CacheKey temp = lruList[0];
+					CacheKey oldestKey = lruList[0];
 					ItemKey itemKeyToRemove;
-					if (keyStoreMap.TryGetValue(temp, out itemKeyToRemove))
+					if (keyStoreMap.TryGetValue(oldestKey, out itemKeyToRemove))
 					{
-						keyStoreMap.Remove(temp);
+						keyStoreMap.Remove(oldestKey);
 						_RemoveItemFunction(itemKeyToRemove);
 					}
 					lruList.RemoveAt(0);

@@ -12,12 +12,12 @@ namespace TaldeVex.Domain.Command
         /// </summary>
         public static BaseQuestionCommand createQuestionCommand(GameInstance gameInstance, int questionSequenceNumber, DateTime gameStartTime)
         {
-            QuestionController questionController_ = ControllerRepository.GetQuestionControllerInstance();
+            QuestionController questionController = ControllerRepository.GetQuestionControllerInstance();
             Question question = gameInstance.Questions[questionSequenceNumber];
             switch (question.QuestionType)
             {
                 case QuestionType.Eliminator:
-                    return new EliminatorQuestionCommand(questionController_, gameInstance.GameInstanceId, questionSequenceNumber, gameStartTime);
+                    return new EliminatorQuestionCommand(questionController, gameInstance.GameInstanceId, questionSequenceNumber, gameStartTime);
                 // Picture and ABC variants share the multichoice command; they differ only in the
                 // controller's data.
                 case QuestionType.Picture:
@@ -26,7 +26,7 @@ namespace TaldeVex.Domain.Command
                 case QuestionType.Multichoice2:
                 case QuestionType.Multichoice_ABC:
                 case QuestionType.Multichoice2_ABC:
-                    return new MultichoiceQuestionCommand(questionController_, gameInstance.GameInstanceId, questionSequenceNumber, gameStartTime);
+                    return new MultichoiceQuestionCommand(questionController, gameInstance.GameInstanceId, questionSequenceNumber, gameStartTime);
                 default:
                     // ApplicationException is the same base type BaseCommand.Exception holds.
                     throw new ApplicationException("Unknown question type");

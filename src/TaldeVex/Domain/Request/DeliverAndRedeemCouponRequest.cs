@@ -228,11 +228,11 @@ namespace TaldeVex.Domain.Request
 							throw new InvalidOperationException("Switch statement logic failure.");
 					}
 				}
-				catch (ServerErrorException sox)
+				catch (ServerErrorException serverErrorException)
 				{
 					// A null response or status also arrives here, through the throw above, and
 					// ends as CONNECTION_FAILURE without being rethrown.
-					CoreLogger.LogError(string.Empty + sox, CoreLogger.LogTag.Untagged);
+					CoreLogger.LogError(string.Empty + serverErrorException, CoreLogger.LogTag.Untagged);
 					Status = EStatus.CONNECTION_FAILURE;
 					return;
 				}

@@ -190,11 +190,11 @@ namespace TaldeVex.Domain.Request
 
 					Status = EStatus.SUCCESS;
 				}
-				catch (ServerErrorException sox)
+				catch (ServerErrorException serverErrorException)
 				{
 					// A null response or status arrives here through the throw above and ends as
 					// CONNECTION_FAILURE.
-					CoreLogger.LogError(string.Empty + sox, CoreLogger.LogTag.Untagged);
+					CoreLogger.LogError(string.Empty + serverErrorException, CoreLogger.LogTag.Untagged);
 					Status = EStatus.CONNECTION_FAILURE;
 					return;
 				}
