@@ -113,8 +113,7 @@ public class DOBEntryManager : MonoBehaviour
 
             // The constructor throws for dates such as day 31 in a 30-day month or 29 February in
             // a non-leap year. The catch turns that into null.
-            DateTime date = new System.DateTime(YYYY, MM, DD);
-            return date;
+            return new System.DateTime(YYYY, MM, DD);
         }
         catch
         {

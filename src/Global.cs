@@ -115,8 +115,7 @@ public static class Global {
 	{
         if (debugMode && drawDebugText && debugText && debugText.GetComponent<DebugText>())
         {
-		    DebugText debugTextScript = debugText.GetComponent<DebugText>();
-		    debugTextScript.newText += text + "\n";
+		    debugText.GetComponent<DebugText>().newText += text + "\n";
         }
 	}
 

@@ -148,7 +148,7 @@ public static class LocalScript
 				break;
 
             case eLocalScriptCmd.ELSC_INIT_ONDEMAND_GAME:
-                Global.gameManager.InitialiseOnDemandGame((bool)scr.varBool[0]);
+                Global.gameManager.InitialiseOnDemandGame(scr.varBool[0]);
                 break;
 
 			case eLocalScriptCmd.ELSC_INIT_CHALLENGE_GAME_MAIN_MENU:
@@ -229,7 +229,7 @@ public static class LocalScript
 				// LocalUpdate reads this flag turning false as the game command having arrived, so
 				// it is set before initialising.
 				Global.waitingForGameCommand = true;
-				Global.gameManager.InitialiseLiveGame((bool)scr.varBool[0]);
+				Global.gameManager.InitialiseLiveGame(scr.varBool[0]);
 				// Re-enabled so LocalUpdate can poll. LocalUpdate disables it again on success or
 				// on timeout.
 				scr.gameObject.GetComponent<Script>().enabled = true;
@@ -240,7 +240,7 @@ public static class LocalScript
 				return false;				// We don't want to start children or become active immediately here				
 			
             case eLocalScriptCmd.ELSC_INITIALISE_LIVE_GAME:
-                Global.gameManager.InitialiseLiveGame((bool)scr.varBool[0]);                
+                Global.gameManager.InitialiseLiveGame(scr.varBool[0]);                
                 break;
 
 			case eLocalScriptCmd.ELSC_UPDATE_TOWER_BUTTONS:
@@ -364,15 +364,15 @@ public static class LocalScript
 				break;
 
             case eLocalScriptCmd.ELSC_START_PRACTICE_GAME:
-                Global.gameManager.InitialiseLiveSyncGame((bool)scr.varBool[0]);                
+                Global.gameManager.InitialiseLiveSyncGame(scr.varBool[0]);                
                 break;
 
 			case eLocalScriptCmd.ELSC_ANIMCAM_SHOW_FULLSCREEN:
 				// The second flag is optional and defaults to false.
 				if(scr.varBool.Length > 1)
-					LocalGlobal.animCamManager.SetViewFullscreen((bool)scr.varBool[0], (bool)scr.varBool[1]);
+					LocalGlobal.animCamManager.SetViewFullscreen(scr.varBool[0], scr.varBool[1]);
 				else
-					LocalGlobal.animCamManager.SetViewFullscreen((bool)scr.varBool[0], false);
+					LocalGlobal.animCamManager.SetViewFullscreen(scr.varBool[0], false);
 
             	break;
 
@@ -381,14 +381,14 @@ public static class LocalScript
             break;
 
 			case eLocalScriptCmd.ELSC_ARCAM_ENABLE:
-				LocalGlobal.aRManager.EnableARCamera((bool)scr.varBool[0]);
+				LocalGlobal.aRManager.EnableARCamera(scr.varBool[0]);
             break;
 
             case eLocalScriptCmd.ELSC_QUIZ_SHOW_TIMER:
                 break;
 
 			case eLocalScriptCmd.ELSC_PROCESS_TRIGGER_BUTTON:
-				Global.triggerManager.ProcessTriggerButton((bool)scr.varBool[0]);
+				Global.triggerManager.ProcessTriggerButton(scr.varBool[0]);
 				break;
 
             case eLocalScriptCmd.ELSC_STATESTARTPREPAGE:
@@ -538,18 +538,18 @@ public static class LocalScript
 				
 			// Analytics
 			case eLocalScriptCmd.ELSC_ANALYTICS_OPEN_PAGE:
-                COMRepository.GetAnalyticsCOMInstance().SendDefaultOpenPage((string)scr.varString[0]);
+                COMRepository.GetAnalyticsCOMInstance().SendDefaultOpenPage(scr.varString[0]);
                 break;
 			
 			case eLocalScriptCmd.ELSC_ANALYTICS_BUTTON_PRESSED:
-                COMRepository.GetAnalyticsCOMInstance().SendDefaultPageOpenEvent((string)scr.varString[0]);
+                COMRepository.GetAnalyticsCOMInstance().SendDefaultPageOpenEvent(scr.varString[0]);
                 break;
 
             case eLocalScriptCmd.ELSC_ANALYTICS_BOOL_SETTING:
                 if (scr.GetComp<StateButton>(0) != null)
                 {
                     // A buttonState of 0 sends false; any other state sends true.
-                    COMRepository.GetAnalyticsCOMInstance().SendSettingsEvent((string)scr.varString[0], scr.GetComp<StateButton>(0).buttonState == 0 ? false : true);
+                    COMRepository.GetAnalyticsCOMInstance().SendSettingsEvent(scr.varString[0], scr.GetComp<StateButton>(0).buttonState == 0 ? false : true);
                 }
                 else
                 {
@@ -558,16 +558,16 @@ public static class LocalScript
                 break;
 		
 			case eLocalScriptCmd.ELSC_ANALYTICS_OPEN_BASKET_ITEM:
-				COMRepository.GetAnalyticsCOMInstance().SendOpenBasketItemPage((string)scr.varString[0], Global.basketManager.activeBasketId);
+				COMRepository.GetAnalyticsCOMInstance().SendOpenBasketItemPage(scr.varString[0], Global.basketManager.activeBasketId);
 			break;
 			
 			case eLocalScriptCmd.ELSC_ANALYTICS_BASKET_ITEM_ACTION:
-				COMRepository.GetAnalyticsCOMInstance().SendDefaultSubBaskeItemPageOpenEvent((string)scr.varString[0], Global.basketManager.activeBasketId);
+				COMRepository.GetAnalyticsCOMInstance().SendDefaultSubBaskeItemPageOpenEvent(scr.varString[0], Global.basketManager.activeBasketId);
 			break;
 
             case eLocalScriptCmd.ELSC_ANALYTICS_POPUP:
                 // varString[1] is a text key, resolved to its displayed text before sending.
-                COMRepository.GetAnalyticsCOMInstance().SendPopUpEvent((string)scr.varString[0], Global.textManager.GetText((string)scr.varString[1]), (bool)scr.varBool[0]);
+                COMRepository.GetAnalyticsCOMInstance().SendPopUpEvent(scr.varString[0], Global.textManager.GetText(scr.varString[1]), scr.varBool[0]);
                 break;
 				
 			case eLocalScriptCmd.ELSC_AUX_TRAY_BUTTON_TRIGGER:
@@ -590,7 +590,7 @@ public static class LocalScript
 				// varString[0] must exactly match a TriggerType name, because Enum.Parse is
 				// case-sensitive and throws ArgumentException otherwise. varFloat[0] is in seconds
 				// and is converted to milliseconds (1.5 gives 1500); when it is absent, 0 is used.
-				ControllerRepository.GetSoundCueControllerInstance().TestTrigger((TriggerType) System.Enum.Parse(typeof(TriggerType), (string) scr.varString[0]), (string) scr.varString[1], (scr.varFloat.Length > 0 ) ? (int) (scr.varFloat[0] * 1000) : 0);
+				ControllerRepository.GetSoundCueControllerInstance().TestTrigger((TriggerType) System.Enum.Parse(typeof(TriggerType), scr.varString[0]), scr.varString[1], (scr.varFloat.Length > 0 ) ? (int) (scr.varFloat[0] * 1000) : 0);
 			break;
 			
 			
@@ -723,7 +723,7 @@ public static class LocalScript
 	{
 		if(idx < scr.varObj.Length && scr.varObj[idx] != null)
 		{
-			return (T) scr.varObj[idx].GetComponent<T>();
+			return scr.varObj[idx].GetComponent<T>();
 			
 		}
 		return null;

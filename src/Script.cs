@@ -1173,7 +1173,7 @@ public class Script:MonoBehaviour
 	public T GetComp<T>(int idx) where T:Component
 	{
 		if(idx < varObj.Length && varObj[idx] != null) {
-			return varObj[(int)idx].GetComponent<T>();
+			return varObj[idx].GetComponent<T>();
 		}
 		return null;
 	}

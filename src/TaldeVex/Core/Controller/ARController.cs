@@ -106,8 +106,7 @@ namespace TaldeVex.Core.Controller
 				int slashIndex = name.LastIndexOf ("/", index);
 				if (slashIndex > -1) 
 				{
-					string fileName = name.Substring(slashIndex+1,index-slashIndex+searchString.Length-1);
-					return fileName;
+					return name.Substring(slashIndex+1,index-slashIndex+searchString.Length-1);
 				}
 			}
 			return name;
@@ -125,11 +124,9 @@ namespace TaldeVex.Core.Controller
 			// Both file types are fetched the same way. Other extensions yield null.
 			if (meta.ToLower ().Contains (XML_EXTENSION_TEXT)) {
 				//this is an XML file download it
-				Asset dl = assetCacheController.LoadFromResourceOrCacheOrDownload (meta, AssetType.BINARY);
-				return dl;
+				return assetCacheController.LoadFromResourceOrCacheOrDownload (meta, AssetType.BINARY);
 			} else if (meta.ToLower ().Contains (DAT_EXTENSION_TEXT)) {
-				Asset dl = assetCacheController.LoadFromResourceOrCacheOrDownload (meta, AssetType.BINARY);
-				return dl;
+				return assetCacheController.LoadFromResourceOrCacheOrDownload (meta, AssetType.BINARY);
 			} else {
 				CoreLogger.LogWarning (this, "File format not supported.");
 				return null;

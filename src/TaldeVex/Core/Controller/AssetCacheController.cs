@@ -149,7 +149,7 @@ namespace TaldeVex.Core.Controller
 			{
 				lock(this)
 				{
-					asset = (Asset) assetCache.Get(uriString);
+					asset = assetCache.Get(uriString);
 					// An LRU read can change the recency order, so the cache is flagged for the
 					// next scheduled save.
 					IsDirty = true;
@@ -178,9 +178,7 @@ namespace TaldeVex.Core.Controller
 		
 		public Asset LoadAssetFromResources(string uriString)
 		{
-			Asset asset = dataController.GetAssetFromResources(uriString);
-			
-			return asset;
+			return dataController.GetAssetFromResources(uriString);
 		}
 		
 		public void ResetCache() {

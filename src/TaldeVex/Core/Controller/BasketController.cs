@@ -37,7 +37,7 @@ namespace  TaldeVex.Core.Controller {
 		/// One hour in milliseconds (60 × 1000 × 60 = 3,600,000). Initialize replaces it with the
 		/// configured interval.
 		/// </summary>
-		private int basketSynchInterval = (int)((60 * 1000) * 60) ;
+		private int basketSynchInterval = (60 * 1000) * 60 ;
 		private object _padLock = new object();
 		private DateTime lastSynchTime = DateTime.MinValue;
 	
@@ -608,8 +608,7 @@ namespace  TaldeVex.Core.Controller {
 											string termsAndConditions,
 											DateTime triggerTime)
 		{
-			Guid guid = Guid.NewGuid();
-			string id = guid.ToString();
+			string id = Guid.NewGuid().ToString();
 			BasketItem basketItem = new BasketItem(id, counter++);
 			basketItem.BasketItemId.MultipleAllowed = true;
 			basketItem.BasketItemId.ContentId = contentId;

@@ -190,9 +190,7 @@ namespace TaldeVex.Core.Controller
                     if (prevSlashIndex > -1)
                     {
                         /* + 1 index to start at the character after the / */
-                        string ret = strippedURL.Substring(prevSlashIndex + 1, videoIndex - prevSlashIndex + searchString.Length - 1);
-
-                        return ret;
+                        return strippedURL.Substring(prevSlashIndex + 1, videoIndex - prevSlashIndex + searchString.Length - 1);
                     } 
                 }                   
                 // Without a match, or without a slash before it, the whole stripped url becomes

@@ -1356,7 +1356,7 @@ namespace TaldeVex.Core.Controller
                 + (String.IsNullOrEmpty(gender) ? String.Empty : "&" + GENDER_KEY + "=" + gender);
             Boolean postResult = false;
 
-            BaseResponse updatePersonalDetailsResponse = (BaseResponse)GetDataFromServer(url, typeof(BaseResponse), true);
+            BaseResponse updatePersonalDetailsResponse = GetDataFromServer(url, typeof(BaseResponse), true);
             if (updatePersonalDetailsResponse != null && updatePersonalDetailsResponse.Status != null)
             {
                 // A false result means the server answered with a non-SUCCESS code. A missing

@@ -112,8 +112,7 @@ namespace TaldeVex.Core.Controller
 		private TimeSyncToken TimeSyncWithServer (String applicationId, Int64 gameGroupId, int syncHttpTimeoutInMillis, int retries)
 		{
 			DataController dataController = ControllerRepository.GetDataControllerInstance ();
-			TimeSyncToken timeSynctoken = dataController.GetSyncDataFromServer (applicationId, gameGroupId, syncHttpTimeoutInMillis, retries);
-			return timeSynctoken;
+			return dataController.GetSyncDataFromServer (applicationId, gameGroupId, syncHttpTimeoutInMillis, retries);
 		}
 
 		private long CalculateServerOffset (TimeSyncToken timeSynctoken)

@@ -19,8 +19,7 @@ namespace TaldeVex.Core.Native.Migration {
 		public override string GetUnlockedAssets ()
 		{
 			UnityEngine.Debug.Log("IOSMigrationManager:GetUnlockedAssets");
-			string unlockedAssetsString = IOSMigrationManager.getUnlockedAssets ();
-			return unlockedAssetsString;
+			return IOSMigrationManager.getUnlockedAssets ();
 		}
 
 		public override void DeleteUnlockedAssets ()
