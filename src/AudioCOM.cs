@@ -55,12 +55,12 @@ public class AudioCOM : MonoBehaviour
     private AudioSource[] sfx = new AudioSource[(int)eSFX.ESFX_TOTAL];
 
     // Local for level usage
-    private AudioSource[] localMusic = new AudioSource[4];
+    private AudioSource[] localMusic = new AudioSource[(int)LocalAudio.eLMusic.ELMUSIC_TOTAL];
     /// <summary>
     /// LocalAudio indexes are used directly here, so local music must stay below 4 and local sfx
     /// below 12.
     /// </summary>
-    private AudioSource[] localSfx = new AudioSource[12];
+    private AudioSource[] localSfx = new AudioSource[(int)LocalAudio.eLSFX.ELSFX_TOTAL];
     private eMusic chainMusicIndex = eMusic.EMUSIC_OFF;
     private LocalAudio.eLMusic chainLocalMusicIndex = LocalAudio.eLMusic.ELMUSIC_OFF;
 

@@ -195,7 +195,7 @@ public class Button : MonoBehaviour
 			bool release = false;
 			
 			released = false;
-			if ( gameObject.layer == 8 ) // Z97 CAmera / Layer container the 2dText 2dTexture items
+			if ( gameObject.layer == Global.HUD_LAYER ) // Z97 CAmera / Layer container the 2dText 2dTexture items
 			{
 				ray = Global.hudCameraObj.ScreenPointToRay(Input.mousePosition);
 			}
@@ -352,7 +352,7 @@ public class Button : MonoBehaviour
 				
 				if (downPressedUpdate)
 				{
-					int gameObjectLayerPriority = gameObject.layer == 8? 1: 0;
+					int gameObjectLayerPriority = gameObject.layer == Global.HUD_LAYER? 1: 0;
 					// Layer 8 beats every other layer; within the same layer the lower z wins. For
 					// example, a layer 0 button at z 2 beats one at z 5, and a layer 8 button at z
 					// 10 beats both. While the priority is -1, any button wins regardless of
@@ -372,7 +372,7 @@ public class Button : MonoBehaviour
 				// A release needs a press seen earlier and no movement since.
 				if (release && down && !Global.controlCOM.inputHasMoved)
 				{
-					int gameObjectLayerPriority = gameObject.layer == 8? 1: 0;
+					int gameObjectLayerPriority = gameObject.layer == Global.HUD_LAYER? 1: 0;
 					if (gameObjectLayerPriority > frameButtonReleasedPriority || (gameObjectLayerPriority >= frameButtonReleasedPriority && transform.position.z < frameButtonReleasedPriorityDepth)  )
 					{
 						frameButtonReleased = this.gameObject;

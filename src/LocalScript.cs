@@ -620,7 +620,7 @@ public static class LocalScript
 				if (Global.waitingForGameCommand == true)
 				{
 					// Handle the timeout
-					if (DateTime.Now.Subtract(scr.startTime).TotalSeconds > 10)
+					if (DateTime.Now.Subtract(scr.startTime).TotalSeconds > LocalGlobal.WAIT_FOR_GAME_TIMEOUT)
 					{
 						CoreLogger.LogDebug("Timed out waiting for a practice game command [" + scr.name + "]",CoreLogger.LogTag.Untagged);
 						GetComp<Script>(scr,0).Run();		// error script, no game

@@ -108,11 +108,11 @@ public class TextBox : MonoBehaviour
 		{
 			// Layers 8 and 9 use the HUD scale of 1.5; every other layer uses the much smaller
 			// default.
-			float fontScale = (gameObject.layer == 9 || gameObject.layer == 8) ? FONTSCALE_HUD : FONTSCALE_DEFAULT;
+			float fontScale = (gameObject.layer == Global.HUD_STARTUP_LAYER || gameObject.layer == Global.HUD_LAYER) ? FONTSCALE_HUD : FONTSCALE_DEFAULT;
 
 			// Each language owns two consecutive prefab slots, offset by the font style: language
 			// 1 with EFS_BOLD picks entry 3.
-			textObject = Instantiate(LocalGlobal.data.refTextItem[(2 * Global.currentLanguage) + (int)fontStyle], 
+			textObject = Instantiate(LocalGlobal.data.refTextItem[(GlobalData.NUM_FONTS * Global.currentLanguage) + (int)fontStyle], 
 									transform.position, transform.rotation) as GameObject;	
 			textObject.transform.parent = gameObject.transform;
 			textObject.layer            = gameObject.layer;

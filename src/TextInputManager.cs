@@ -75,7 +75,7 @@ public class TextInputManager : MonoBehaviour
         bool returnBool = false;
         Ray ray;
         // Objects on layer 8 are hit-tested with the HUD camera. All others use the main camera.
-        if( gameObject.layer == 8 ){
+        if( gameObject.layer == Global.HUD_LAYER ){
             ray = Global.hudCameraObj.ScreenPointToRay( Input.mousePosition );
         }
         else if( Global.mainCamera ){

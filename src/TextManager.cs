@@ -10,7 +10,7 @@ public class TextManager : MonoBehaviour
     /** If set this will produce a lot of debug messages */
     private bool verbose = false;
 
-    Dictionary<string, string>[] textDatabase = new Dictionary<string, string>[32];
+    Dictionary<string, string>[] textDatabase = new Dictionary<string, string>[Global.MAX_NUM_LANGUAGES];
     [HideInInspector]
     public int globalFontIndex = 0;
 
@@ -57,11 +57,11 @@ public class TextManager : MonoBehaviour
     private void LoadTextDatabase() {
         //atm, games must re-specify their own text databases.
         // load the language database
-        LoadText( "TDB000" );
+        LoadText( Global.TEXT_DATABASE_FILENAME );
 #if (!UNITY_EDITOR && !UNITY_STANDALONE_WIN)        
 
         // Reload translated string
-        LoadText( "LTDB000" );
+        LoadText( Global.LOCAL_TEXT_DATABASE_FILENAME );
 
 #endif
 

@@ -383,7 +383,7 @@ namespace TaldeVex.Core.Controller
             // blackout check, the analytics events and the return-code handling of
             // GetDataFromServer. The random token makes each sync url differ from the last.
             String requestUrl = connectionProtocol + gameEngineUrl
-                + GAME_CLIENT_URL_PATH + "sync" + HTML_EXTENSION + "?applicationId=" + applicationId + "&gameGroupId=" + gameGroupId + "&token=" + random.Next();
+                + SYNC_URL + "?" + APPLICATION_ID_KEY + "=" + applicationId + "&" + GAME_GROUP_ID_KEY + "=" + gameGroupId + "&" + TOKEN_KEY + "=" + random.Next();
             return GetSyncDataFromServer(requestUrl, timeout, retries);
         }
 

@@ -112,7 +112,7 @@ namespace TaldeVex.Core.Test
             answer.QuestionSequenceNumber = questionId;
             // The same instance id is passed again when reading the answer back.
             answer.GameInstanceId = GameController.SCHEDULED_PRACTICE_GAME_INSTANCE_ID;
-            answer.GameConfigId = -1;
+            answer.GameConfigId = GameController.PRACTICE_GAME_CONFIG_ID;
             answer.GameGroupId = playerController.GetGameGroupId();
 
             playerController.PersistPlayerAnswer(answer);
