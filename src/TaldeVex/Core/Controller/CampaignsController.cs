@@ -161,8 +161,8 @@ namespace TaldeVex.Core.Controller {
 
         public bool SynchCampaigns(ICommandListener commandListener) {
             lock (_padLock) {
-                // The flag is reset on every sync so that, after a successful sync, 191
-                // re-registers triggers for all available campaigns. If the sync fails, it stays
+                // The flag is reset on every sync so that, after a successful sync, the
+                // registration below re-registers triggers for all available campaigns. If the sync fails, it stays
                 // false until a later call.
                 isTriggersRegistered = false;
                 ApplicationException applicationEx = null;
@@ -174,7 +174,7 @@ namespace TaldeVex.Core.Controller {
                     campaignUpdates = GetCampaignsUpdateFromServer(out removedCampaigns);
 
                     // Server changes are stored as soon as they arrive. The whole cache is stored
-                    // again at 196 after the follow-up steps.
+                    // again after the follow-up steps.
                     if (campaignUpdates != null && campaignUpdates.Count != 0) {
                         PersistCampaigns();
                     }
@@ -256,7 +256,7 @@ namespace TaldeVex.Core.Controller {
             lock (_padLock) {
                 List<Campaign> restrictedCampaigns = null;
                 // This filters with the old age so restrictedCampaigns holds what was hidden before
-                // activation. Refiltering that subset with newAge at 233 yields the campaigns that
+                // activation. Refiltering that subset with newAge below yields the campaigns that
                 // only the new age lets through.
                 List<Campaign> availableCampaigns = FilterCampaigns(new List<Campaign>(campaigns.Values), oldAge, out restrictedCampaigns);
                 if (!isTriggersRegistered) {
@@ -267,7 +267,7 @@ namespace TaldeVex.Core.Controller {
                     isMigrated = true;
                     migrationController.Migrate();
                 }
-                // The registration at 224 may already have cleared NewPlayer, so this branch can run
+                // The registration above may already have cleared NewPlayer, so this branch can run
                 // in the same call that first registered triggers.
                 if (!playerController.NewPlayer) {
                     CoreLogger.LogInfo(this, "Trying to refilter campaigns after registeration");
