@@ -106,8 +106,10 @@ namespace TaldeVex.Core.Controller
 					{
 						if ((this.TryGetAssetFromCache(uriString, out asset) == false))
 						{
-							asset = new Asset(uriString,assetType,dataController.GetAssetFromServer(uriString));
-							if (asset != null && assetCache != null)
+							asset = LoadAssetFromServer(uriString,assetType);
+							// Only an asset that came with data is kept, so a failed download is
+							// tried again on the next load.
+							if (asset.Data != null && assetCache != null)
 							{
 								// The insert and the save share one lock, so the scheduled task
 								// cannot write the cache halfway through an update. Every download
