@@ -162,8 +162,8 @@ namespace TaldeVex.Core.Controller {
         public bool SynchCampaigns(ICommandListener commandListener) {
             lock (_padLock) {
                 // The flag is reset on every sync so that, after a successful sync, the
-                // registration below re-registers triggers for all available campaigns. If the sync fails, it stays
-                // false until a later call.
+                // registration below re-registers triggers for all available campaigns. If the
+                // sync fails, it stays false until a later call.
                 isTriggersRegistered = false;
                 ApplicationException applicationEx = null;
                 List<Campaign> campaignUpdates = null;
