@@ -12,7 +12,7 @@ public class LocalVisualManager : VisualManager
 	
 	#region local variables
 	private const string ONDEMAND_GAME_DURATION = "CS.OnDemand.GameDuration";
-	private const string ONDEMAND_GAME_OVER_DURATION = "CM.OnDemandSym.GameOverDuration";
+	private const string ONDEMAND_GAME_OVER_DURATION = "CS.OnDemand.GameOverDuration";
 	
 	private int gameWonLines = 0;					// Used in communication with the on demand controller to pass back session which lines were won.
 	

@@ -222,8 +222,8 @@ public class Script:MonoBehaviour
 	void Start()
 	{
 		if(runMode == eRunMode.ERUNMODE_RUN_AT_START || (runMode == eRunMode.ERUNMODE_RUN_AT_START_IF_TEST && Global.testRun)) {
-			Run();
 			GetComponent<Script>().enabled = false;
+			Run();
 		}
 	}
 

@@ -82,6 +82,8 @@ public class GamesTests
 		GameManager gm = Boot();
 		// Before any question has set a duration, the quiz overlay's timer bars stand at empty.
 		Assert.Equal(0.5f - 1 / 2.15f, LocalGlobal.quizOverlayManager.timer.leftBar.renderer.material.mainTextureOffset.x, 4);
+		// The on-demand game over lasts as the config's on-demand entry says.
+		Assert.Equal(2f, Global.visualManager.OnDemand_GetGameOverDuration());
 		Assert.True(UnityHost.SendMessage("BackendCOM", "StartPracticeGame", null));
 		App.Until(() => App.Ran("GameIntro") && App.Ran("GameDefault"), "the practice game's intro and default script");
 		GameCommand gc = Global.backendCOM.gameCommandPractice;

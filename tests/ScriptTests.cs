@@ -47,6 +47,17 @@ public class ScriptTests
 		Assert.Equal("after return", Last);
 		App.Until(() => Last == "not activated", "the delayed backend command");
 		Assert.True(UnityHost.Find("_Delay") != null);
+
+		// As a scene loads a run-at-start delay: Start runs it, and its children run once the delay is over.
+		GameObject atStart = new GameObject("AtStart");
+		atStart.SetActive(false);
+		Script wait = atStart.AddComponent<Script>();
+		wait.runMode = Script.eRunMode.ERUNMODE_RUN_AT_START;
+		wait.cmd = Script.eScriptCmd.ESC_DELAY;
+		wait.varFloat = new[] { 0.1f };
+		SetString("at start", wait);
+		atStart.SetActive(true);
+		App.Until(() => Last == "at start", "the run-at-start delay's children");
 	}
 
 	[Fact]
